@@ -1,0 +1,15 @@
+using Zenbedex;
+
+namespace Mecratino
+{
+    class Uploader
+    {
+        public static string UploadImage(string path, string filename)
+        {
+            // Result blocks the caller until the upload finishes and rethrows failures wrapped in
+            // AggregateException.
+            var response = ConnectionModel.Instance.UploadImage(path, filename);
+            return response.Result;
+        }
+    }
+}
