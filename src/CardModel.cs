@@ -85,9 +85,8 @@ namespace Zenbedex
             if (ZenbedexAppCenter.Instance.UserLogged != null)
                 UserModel.Login(new LoginInfo { Password = ZenbedexAppCenter.Instance.UserLogged.Password, Username = ZenbedexAppCenter.Instance.UserLogged.UserName }, showError);
 
-            // Fills the URL template with "0", the card and the type; fiscalCode is never placed
-            // in the URL.
-            string url = string.Format(ConfigurationHelper.IsValidCardUrl, "0", card, type);
+            // Fills the URL template with the fiscal code, the card and the type.
+            string url = string.Format(ConfigurationHelper.IsValidCardUrl, fiscalCode, card, type);
 
             var response = ConnectionModel.Instance.Get<bool>(url, showError).Result;
             return response != null && response.Ok && response.Data == true;

@@ -8,7 +8,8 @@ namespace Zenbedex
         public static string BaseURL {
             get
             {
-                return IsProduction ? "https://api.shop.example/" : "http://192.168.1.11:8082/";
+                // ZENBEDEX_BASE_URL points the app at another server, such as a local one.
+                return Environment.GetEnvironmentVariable("ZENBEDEX_BASE_URL") ?? (IsProduction ? "https://api.shop.example/" : "http://192.168.1.11:8082/");
             }
         }
         public static string EndEco = "Ricordati di\rRispettare la vita,\rl'ambiente e la terra";

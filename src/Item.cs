@@ -170,7 +170,7 @@ namespace Zenbedex
                 url += "&sort=" + (int)SortType.DISTANCE;
 
             var res = ConnectionModel.Instance.Get<List<Item>>(url, showError).Result;
-            if (res != null && res.Ok)
+            if (res != null)
             {
                 if (res.Ok)
                 {
@@ -194,8 +194,7 @@ namespace Zenbedex
             }
             else
             {
-                // A non-Ok response ends up here with a generic message and an empty list, not
-                // with the server's error.
+                // No answer: a generic message and an empty list.
                 showError("Errore di connessione");
                 return new List<Item>();
             }

@@ -5,6 +5,7 @@ using Android.Views;
 using Android.Content.Res;
 
 using System.Collections.Generic;
+using Zenbedex.Droid;
 
 namespace Zenbedex {
 	/// <summary>

@@ -66,7 +66,8 @@ namespace Zenbedex
                 var url = string.Empty;
                 if(Zenbedex != null)
                 {
-                    url = "https://" + (Zenbedex as Store).City + ".shopsite.example";
+                    // Read from JSON, Zenbedex is a JObject rather than a Store, so it is converted.
+                    url = "https://" + (Zenbedex as Store ?? ((Newtonsoft.Json.Linq.JObject)Zenbedex).ToObject<Store>()).City + ".shopsite.example";
                 }
                 else
                 {

@@ -47,10 +47,10 @@ namespace Zenbedex
             foreach (var item in Provinces)
                 ListOfProvinces.Add(item.Clone() as Province);
 
-            // IdRegion is not copied, so the clone has it null.
             return new Region
             {
                 IdNation = IdNation,
+                IdRegion = IdRegion,
                 ListOfProvinces = ListOfProvinces,
                 Description = Description
             };

@@ -1,10 +1,7 @@
 using Android.Util;
 using Android.Widget;
-using Com.Google.Android.Gms.Maps;
-using Com.Google.Android.Gms.Maps.Model;
 using Newtonsoft.Json;
 using Realms;
-using static Android.Gms.Common.Apis.GoogleApiClient;
 
 namespace Zenbedex
 {

@@ -4,11 +4,8 @@ using Android.Graphics;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Com.Google.Android.Gms.Maps;
-using Com.Google.Android.Gms.Maps.Model;
 using Newtonsoft.Json;
 using Realms;
-using static Android.Gms.Common.Apis.GoogleApiClient;
 
 namespace Zenbedex
 {

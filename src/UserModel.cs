@@ -265,8 +265,8 @@ namespace Zenbedex
         }
 
         /// <summary>
-        /// Logs in again first so the password change runs on a fresh session; UserLogged.Password
-        /// keeps the old value afterwards.
+        /// Logs in again first so the password change runs on a fresh session; on success
+        /// UserLogged.Password takes the new value, so later silent logins use it.
         /// </summary>
         public static User ChangePassword(EditPassword editPassword, Action<string> showError)
         {
@@ -290,6 +290,8 @@ namespace Zenbedex
                     showError("Errore di connessione");
                 else
                 {
+                    if (res.Ok && ZenbedexAppCenter.Instance.UserLogged != null)
+                        ZenbedexAppCenter.Instance.UserLogged.Password = editPassword.NewPsw;
                     if (res.Ok)
                         return res.Data;
                     else

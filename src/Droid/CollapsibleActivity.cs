@@ -18,7 +18,6 @@ using Android.Provider;
 using Android.Views;
 using Android.Runtime;
 using Android.Support.V4.View;
-using Java.Security;
 
 namespace Zenbedex.Droid
 {

@@ -22,7 +22,7 @@ using AlertDialog = Android.Support.V7.App.AlertDialog;
 
 namespace Zenbedex.Droid
 {
-    [Activity(Label = "", Theme = "@style/LoginTheme", ScreenOrientation = ScreenOrientation.Portrait)]
+    [Activity(Label = "", Theme = "@style/LoginTheme", ScreenOrientation = ScreenOrientation.Portrait, MainLauncher = true)]
     public class LoginActivity : Activity, IFacebookCallback, GraphRequest.IGraphJSONObjectCallback
     {
         TextView txtLogin, txtSkip, txtForgottenPassword, txtSignUp;
@@ -101,7 +101,14 @@ namespace Zenbedex.Droid
                             // The dialog closes only when a result comes back. Errors go to
                             // ManageForgotPasswordErrors and leave the dialog open.
                             var res = UserModel.ForgotPassword(txtEmail.Text, ManageForgotPasswordErrors);
-                            if (res != null)
+                            // A refusal has no Data: the server's message is shown and the dialog
+                            // stays open.
+                            if (res != null && !res.Ok)
+                            {
+                                RunOnUiThread(() => loader.Visibility = ViewStates.Invisible);
+                                ManageForgotPasswordErrors(res.ErrorMessage);
+                            }
+                            else if (res != null)
                             {
                                 RunOnUiThread(() =>
                                 {

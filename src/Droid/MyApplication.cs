@@ -6,16 +6,26 @@ using Android.Runtime;
 using Android.Graphics;
 using Android.OS;
 using Android.Support.Multidex;
+using Com.OneSignal;
 using Com.Nostra13.Universalimageloader.Core;
 using Zenbedex.Droid.Others;
-using Com.Nostra13.Universalimageloader.Cache.Disc.Naming;
 
 namespace Zenbedex.Droid
 {
     [Application(Label = "Norvivia", Icon = "@mipmap/icon")]
     public class MyApplication : MultiDexApplication
     {
+        /// <summary>
+        /// The running application, set in OnCreate.
+        /// </summary>
+        public static MyApplication i;
+
         public ImageLoader imageLoader { get; set; }
+
+        /// <summary>
+        /// Registered with OneSignal for opened notifications; MainActivity hands it the activity.
+        /// </summary>
+        public NotificationHandler notificationHandler { get; set; }
 
         public string PlayerId { get; set; }
 
@@ -35,7 +45,15 @@ namespace Zenbedex.Droid
         public override void OnCreate()
         {
             base.OnCreate();
+            i = this;
             InitImageLoader();
+
+            notificationHandler = new NotificationHandler();
+            OneSignal.Current.StartInit(ConfigurationHelper.OneSignalAppId)
+                .HandleNotificationOpened(notificationHandler.NotificationOpened)
+                .EndInit();
+            // The player id is sent to the server once a user is signed in (MainActivity).
+            OneSignal.Current.IdsAvailable((playerId, pushToken) => ZenbedexAppCenter.Instance.PlayerId = playerId);
         }
 
         private void InitImageLoader()

@@ -8,7 +8,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Support.V4.App;
 using Android.Support.V4.Content;
-using Android.Support.V4.Graphics;
 using Android.Support.V4.Util;
 using Android.Support.V7.Widget;
 using Android.Views;

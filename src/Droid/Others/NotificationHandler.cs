@@ -84,9 +84,8 @@ namespace Zenbedex.Droid.Others
                     e.GetBaseException();
                 }
             }
-            // This assigns only the local parameter, so the payload stored on the application is
-            // not cleared.
-            data = null;
+            // The payload parked on the application is cleared, so it is handled once.
+            ((MyApplication)activity.Application).data = null;
         }
 
         void HandleError(string error)
