@@ -139,8 +139,8 @@ namespace Zenbedex
         }
 
         /// <summary>
-        /// Same as GetStore but looks the store up by its initials; a fetched store is always
-        /// added, even when a row without Details already exists.
+        /// Same as GetStore but looks the store up by its initials; a row cached without Details
+        /// gets the fetched Details, as in GetStore.
         /// </summary>
         public static Store GetStoreFromInitials(string Sigla, Action<string> showError)
         {
@@ -154,10 +154,13 @@ namespace Zenbedex
                     var s = response.Data;
                     using (var trans = realm.BeginWrite())
                     {
-                        realm.Add(s);
+                        if (store == null)
+                            realm.Add(s);
+                        else
+                            store.Details = s.Details;
                         trans.Commit();
                     }
-                    // Cloned after the add because s is now a managed Realm object.
+                    // Cloned after the add because s may now be a managed Realm object.
                     store = s.Clone() as Store;
                 }
                 else

@@ -1,198 +1,140 @@
-// Stand-in for the shop server's live state: the seed data plus sessions, carts, orders and avatars, kept in memory.
+// Stand-in for the shop server's database and live state: the seed data of data.json plus sessions, carts, orders and avatars, in memory.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Http;
 
 namespace ShopServer
 {
+    // A user's order at one store: the cart until booked.
+    public class Order
+    {
+        public int User, Store;
+        public bool Booked;
+        public JsonObject Json;
+    }
+
     public class ShopState
     {
-        public static readonly JsonSerializerOptions Json = new JsonSerializerOptions
-        {
-            PropertyNamingPolicy = null,
-            PropertyNameCaseInsensitive = true,
-            ReadCommentHandling = JsonCommentHandling.Skip,
-            AllowTrailingCommas = true,
-            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
-        };
-
-        /// <summary>Every handler works under this lock, so requests see each other's changes whole.</summary>
+        public const string Cookie = "ZenbedexSession";
         public readonly object Sync = new object();
-
-        public ShopData Data;
+        public readonly JsonNode Data;
         public readonly Dictionary<string, int> Sessions = new Dictionary<string, int>();
-        public readonly Dictionary<int, List<string>> Devices = new Dictionary<int, List<string>>();
-        public readonly Dictionary<int, Tuple<byte[], string>> Avatars = new Dictionary<int, Tuple<byte[], string>>();
+        public readonly Dictionary<int, (byte[], string)> Avatars = new Dictionary<int, (byte[], string)>();
         public readonly List<Order> Orders = new List<Order>();
-        public int NextOrderNumber = 1;
+        public int NextOrder = 1;
 
-        public static ShopState Load(string dataFile)
+        public ShopState(string dataFile)
         {
-            var state = new ShopState();
-            state.Data = JsonSerializer.Deserialize<ShopData>(File.ReadAllText(dataFile), Json);
-            return state;
+            Data = JsonNode.Parse(File.ReadAllText(dataFile), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
         }
 
-        public ShopUser FindUser(string userName)
+        public JsonArray this[string list] => Data[list].AsArray();
+
+        public static string S(JsonNode n, string key) => (string)n?[key];
+        public static int I(JsonNode n, string key) => (int?)n?[key] ?? 0;
+        public static bool B(JsonNode n, string key) => (bool?)n?[key] ?? false;
+        public static bool Eq(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+
+        public JsonNode User(string name) => this["Users"].FirstOrDefault(u => Eq(S(u, "UserName"), name));
+        public JsonNode Store(int id) => this["Stores"].FirstOrDefault(s => I(s, "IdZenbedex") == id && I(s, "Disabled") == 0);
+        public JsonNode Card(string number) => this["Cards"].FirstOrDefault(c => S(c, "CardId") == number);
+
+        public JsonNode SessionUser(HttpContext ctx)
         {
-            if (string.IsNullOrEmpty(userName))
-                return null;
-            return Data.Users.FirstOrDefault(u => string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase));
+            string token = ctx.Request.Cookies[Cookie];
+            int id;
+            return token != null && Sessions.TryGetValue(token, out id) ? this["Users"].FirstOrDefault(u => I(u, "Id") == id) : null;
         }
 
-        public ShopCard CardOf(ShopUser user)
+        string StoreName(string initials) => S(this["Stores"].FirstOrDefault(s => S(s, "Initials") == initials), "Description") ?? initials;
+
+        public List<JsonNode> TransactionsOf(JsonNode user)
         {
-            return Data.Cards.FirstOrDefault(c => c.UserId == user.Id);
+            string code = S(user, "FiscalCode");
+            return this["Transactions"].Where(t => !string.IsNullOrEmpty(code) && Eq(S(t, "TaxCode"), code))
+                .OrderByDescending(t => (DateTime)t["Date"]).ToList();
         }
 
-        public Store StoreById(int id)
+        public JsonNode UserJson(JsonNode user)
         {
-            return Data.Stores.FirstOrDefault(s => s.IdZenbedex == id && s.Disabled == 0);
-        }
-
-        /// <summary>The region whose provinces hold this province code, or null.</summary>
-        public Region RegionOfProvince(string code)
-        {
-            return Data.Regions.FirstOrDefault(r => r.Provinces.Any(p => string.Equals(p.Code, code, StringComparison.OrdinalIgnoreCase)));
-        }
-
-        public List<Transaction> TransactionsOf(ShopUser user)
-        {
-            if (string.IsNullOrEmpty(user.FiscalCode))
-                return new List<Transaction>();
-            return Data.Transactions
-                .Where(t => string.Equals(t.TaxCode, user.FiscalCode, StringComparison.OrdinalIgnoreCase))
-                .OrderByDescending(t => t.Date)
-                .ToList();
-        }
-
-        /// <summary>Mean of the store's votes (two decimals), null when nobody voted.</summary>
-        public float? RateOf(Store store)
-        {
-            var votes = Data.StoreVotes.Where(v => v.IdZenbedex == store.IdZenbedex).ToList();
-            if (votes.Count == 0)
-                return null;
-            return (float)Math.Round(votes.Average(v => v.Vote), 2);
-        }
-
-        /// <summary>The User JSON: the profile (with Password, as the app re-logs with it) and its Card or null.</summary>
-        public JsonNode UserJson(ShopUser user)
-        {
-            var node = JsonSerializer.SerializeToNode(user, typeof(UserProfile), Json);
-            var card = CardOf(user);
-            node["Card"] = card == null ? null : new JsonObject
-            {
-                ["CardId"] = card.CardId,
-                ["Type"] = card.Type,
-                ["Id"] = card.Id,
-                ["UserId"] = user.Id
-            };
+            var node = user.DeepClone().AsObject();
+            node.Remove("FacebookToken");
+            int id = I(user, "Id");
+            var card = this["Cards"].FirstOrDefault(c => (int?)c["UserId"] == id);
+            node["Card"] = card == null ? null : new JsonObject { ["CardId"] = S(card, "CardId"), ["Type"] = I(card, "Type"), ["Id"] = I(card, "Id"), ["UserId"] = id };
             return node;
         }
 
-        /// <summary>
-        /// A store with its counts and rate; Details (with RateDetail for that user) only when asked,
-        /// so the app's cache fetches the detail when it needs it.
-        /// </summary>
-        public JsonNode StoreJson(Store store, bool details, ShopUser user)
+        public JsonNode StoreJson(JsonNode store, bool details, JsonNode user)
         {
-            var node = JsonSerializer.SerializeToNode(store, Json);
-            node["CountNews"] = Data.News.Count(n => n.IdZenbedex == store.IdZenbedex);
-            node["CountProducts"] = Data.Items.Count(i => i.IdZenbedex == store.IdZenbedex);
-            node["StoreRate"] = RateOf(store);
-            if (!details || store.Details == null)
+            var node = store.DeepClone();
+            int id = I(store, "IdZenbedex");
+            var votes = this["StoreVotes"].Where(v => I(v, "IdZenbedex") == id).ToList();
+            node["CountNews"] = this["News"].Count(n => I(n, "IdZenbedex") == id);
+            node["CountProducts"] = this["Items"].Count(i => I(i, "IdZenbedex") == id);
+            node["StoreRate"] = votes.Count == 0 ? null : (float?)Math.Round(votes.Average(v => I(v, "Vote")), 2);
+            if (!details)
             {
                 node["Details"] = null;
                 return node;
             }
-            var votes = Data.StoreVotes.Where(v => v.IdZenbedex == store.IdZenbedex).ToList();
             var rates = new JsonObject();
             for (int i = 1; i <= 5; i++)
-                rates[i.ToString()] = votes.Count(v => v.Vote == i);
-            var own = user == null ? null : votes.FirstOrDefault(v => v.UserId == user.Id);
-            node["Details"]["RateDetail"] = new JsonObject
-            {
-                ["UserRate"] = own == null ? 0 : own.Vote,
-                ["Rates"] = rates
-            };
+                rates[i.ToString()] = votes.Count(v => I(v, "Vote") == i);
+            var own = user == null ? null : votes.FirstOrDefault(v => I(v, "UserId") == I(user, "Id"));
+            node["Details"]["RateDetail"] = new JsonObject { ["UserRate"] = I(own, "Vote"), ["Rates"] = rates };
             return node;
         }
 
-        /// <summary>An item with its store ("Zenbedex"), its category ("ProductCategory") and images.</summary>
-        public JsonNode ItemJson(Item item)
+        public JsonNode ItemJson(JsonNode item)
         {
-            var node = JsonSerializer.SerializeToNode(item, Json);
-            var store = StoreById(item.IdZenbedex);
+            var node = item.DeepClone();
+            var store = Store(I(item, "IdZenbedex"));
             node["Zenbedex"] = store == null ? null : StoreJson(store, false, null);
-            var category = Data.Categories.FirstOrDefault(c => c.Id == item.IdCategory);
-            node["ProductCategory"] = category == null ? null : JsonSerializer.SerializeToNode(category, Json);
+            node["ProductCategory"] = this["Categories"].FirstOrDefault(c => I(c, "Id") == I(item, "IdCategory"))?.DeepClone();
             return node;
         }
 
-        /// <summary>A news; a store's own news carries that store as "Zenbedex".</summary>
-        public JsonNode NewsJson(News news)
+        public JsonNode NewsJson(JsonNode news)
         {
-            var node = JsonSerializer.SerializeToNode(news, Json);
-            var store = news.National == 1 ? null : StoreById(news.IdZenbedex);
+            var node = news.DeepClone();
+            var store = I(news, "National") == 1 ? null : Store(I(news, "IdZenbedex"));
             node["Zenbedex"] = store == null ? null : StoreJson(store, false, null);
             return node;
         }
 
-        /// <summary>
-        /// A card as the app's Card reads it: total points, points per store (by store name), and the
-        /// movements when detailed.
-        /// </summary>
-        public JsonNode CardJson(ShopCard card, bool detailed)
+        public JsonNode CardJson(JsonNode card, bool detailed)
         {
+            var moves = card["Movements"].AsArray();
             var perStore = new JsonObject();
-            foreach (var group in card.Movements.GroupBy(m => m.Store))
-            {
-                var store = Data.Stores.FirstOrDefault(s => s.Initials == group.Key);
-                perStore[store == null ? group.Key : store.Description] = group.Sum(m => m.Punti);
-            }
-            var movements = new JsonArray();
+            foreach (var g in moves.GroupBy(m => S(m, "Store")))
+                perStore[StoreName(g.Key)] = g.Sum(m => I(m, "Punti"));
+            var list = new JsonArray();
             if (detailed)
-            {
-                foreach (var m in card.Movements.OrderByDescending(m => m.Date))
-                {
-                    var store = Data.Stores.FirstOrDefault(s => s.Initials == m.Store);
-                    movements.Add(new JsonObject
+                foreach (var m in moves.OrderByDescending(m => (DateTime)m["Date"]))
+                    list.Add(new JsonObject
                     {
-                        ["card"] = card.CardId,
-                        ["data"] = m.Date,
-                        ["ora"] = m.Ora,
-                        ["zenbedex"] = store == null ? m.Store : store.Description,
-                        ["punti"] = m.Punti.ToString(),
-                        ["tst"] = m.Tst
+                        ["card"] = S(card, "CardId"), ["data"] = m["Date"].DeepClone(), ["ora"] = S(m, "Ora"),
+                        ["zenbedex"] = StoreName(S(m, "Store")), ["punti"] = I(m, "Punti").ToString(CultureInfo.InvariantCulture), ["tst"] = S(m, "Tst")
                     });
-                }
-            }
             return new JsonObject
             {
-                ["card"] = card.CardId,
-                ["punti"] = card.Movements.Sum(m => m.Punti),
-                ["puntiMercatini"] = perStore,
-                ["buoni"] = new JsonArray(),
-                ["movimenti"] = movements
+                ["card"] = S(card, "CardId"), ["punti"] = moves.Sum(m => I(m, "Punti")),
+                ["puntiMercatini"] = perStore, ["buoni"] = new JsonArray(), ["movimenti"] = list
             };
         }
 
-        /// <summary>The open order (cart) of that user at that store, made when missing.</summary>
-        public Order OpenOrder(ShopUser user, Store store)
+        public Order OpenOrder(int user, int store)
         {
-            var order = Orders.FirstOrDefault(o => o.UserId == user.Id && o.IdZenbedex == store.IdZenbedex && !o.Booked);
+            var order = Orders.FirstOrDefault(o => o.User == user && o.Store == store && !o.Booked);
             if (order == null)
             {
-                order = new Order
-                {
-                    CodOrdine = "ORD-" + store.IdZenbedex + "-" + NextOrderNumber++,
-                    UserId = user.Id,
-                    IdZenbedex = store.IdZenbedex
-                };
+                order = new Order { User = user, Store = store, Json = new JsonObject { ["CodOrdine"] = "ORD-" + store + "-" + NextOrder++, ["Items"] = new JsonArray() } };
                 Orders.Add(order);
             }
             return order;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using AndroidStandIn;
 using Xunit;
 using Zenbedex;
@@ -49,14 +50,13 @@ namespace Zenbedex.Tests
     public static class App
     {
         /// <summary>
-        /// Starts the app afresh on its login screen, with no stored or signed-in user and an
-        /// empty cart.
+        /// Starts the app afresh on its login screen, with no stored or signed-in user.
         /// </summary>
         public static string Start()
         {
-            ZenbedexAppCenter.Instance.UserLogged = null;
-            ZenbedexAppCenter.Instance.ShoppingCart.Clear();
-            ZenbedexAppCenter.Instance.LastOrder = null;
+            // As a new process: no session cookie, signed-in user, cart or cached downloads.
+            typeof(ZenbedexAppCenter).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(ConnectionModel).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             RealmUserModel.DeleteAllUser();
             Environment.SetEnvironmentVariable("ZENBEDEX_FACEBOOK_TOKEN", null);
             Device.Start(typeof(Zenbedex.Droid.MainActivity).Assembly);

@@ -1,8 +1,8 @@
 // Stand-in for Android.Content, Android.Content.PM and Android.Content.Res (Mono.Android).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.OS;
+using AndroidStandIn;
 
 namespace Android.Content
 {
@@ -11,71 +11,29 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string LocationService = "location";
 
-        static readonly ContentResolver contentResolver = new ContentResolver();
+        public Android.Content.Res.Resources Resources { get; } = new();
 
-        public Context()
-        {
-        }
+        public ContentResolver ContentResolver { get; } = new();
 
-        public virtual Android.Content.Res.Resources Resources
-        {
-            get { return Android.Content.Res.Resources.Instance; }
-        }
+        public string PackageName => Device.PackageName;
 
-        public virtual ContentResolver ContentResolver
-        {
-            get { return contentResolver; }
-        }
+        public Android.Content.PM.PackageManager PackageManager { get; } = new();
 
-        public virtual string PackageName
-        {
-            get { return AndroidStandIn.Device.PackageName; }
-        }
+        public void StartActivity(Intent intent) => Device.StartActivityFrom(this, intent, -1);
 
-        public virtual Android.Content.PM.PackageManager PackageManager
-        {
-            get { return Android.Content.PM.PackageManager.Instance; }
-        }
+        public void StartActivity(Intent intent, Bundle options) => StartActivity(intent);
 
-        public virtual void StartActivity(Intent intent)
-        {
-            AndroidStandIn.Device.StartActivityFrom(this, intent, -1);
-        }
+        public Java.IO.File GetExternalFilesDir(string type) => Device.Folder(System.IO.Path.Combine("files", type ?? ""));
 
-        public virtual void StartActivity(Intent intent, Bundle options)
-        {
-            StartActivity(intent);
-        }
+        public Java.IO.File[] GetExternalFilesDirs(string type) => new[] { GetExternalFilesDir(type) };
 
-        public Java.IO.File GetExternalFilesDir(string type)
-        {
-            string path = System.IO.Path.Combine(AndroidStandIn.Device.DataDir, "files");
-            if (!string.IsNullOrEmpty(type))
-                path = System.IO.Path.Combine(path, type);
-            System.IO.Directory.CreateDirectory(path);
-            return new Java.IO.File(path);
-        }
-
-        public Java.IO.File[] GetExternalFilesDirs(string type)
-        {
-            return new[] { GetExternalFilesDir(type) };
-        }
-
-        public void GrantUriPermission(string toPackage, Android.Net.Uri uri, ActivityFlags modeFlags)
-        {
-        }
+        public void GrantUriPermission(string toPackage, Android.Net.Uri uri, ActivityFlags modeFlags) { }
 
         public Java.Lang.Object GetSystemService(string name)
         {
-            switch (name)
-            {
-                case InputMethodService:
-                    return new Android.Views.InputMethods.InputMethodManager();
-                case LocationService:
-                    return new Android.Locations.LocationManager();
-                default:
-                    return null;
-            }
+            if (name == InputMethodService)
+                return new Android.Views.InputMethods.InputMethodManager();
+            return name == LocationService ? new Android.Locations.LocationManager() : null;
         }
     }
 
@@ -85,16 +43,13 @@ namespace Android.Content
         GrantReadUriPermission = 0x1,
         GrantWriteUriPermission = 0x2,
         ClearTop = 0x4000000,
-        NewTask = 0x10000000,
         ClearTask = 0x8000,
     }
 
     public class Intent : Java.Lang.Object, IParcelable
     {
-        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionSend = "android.intent.action.SEND";
-        public const string ActionSendto = "android.intent.action.SENDTO";
         public const string ActionDial = "android.intent.action.DIAL";
         public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
         public const string ActionPick = "android.intent.action.PICK";
@@ -105,11 +60,7 @@ namespace Android.Content
         public const string ExtraIntent = "android.intent.extra.INTENT";
         public const string ExtraTitle = "android.intent.extra.TITLE";
 
-        Bundle extras;
-
-        public Intent()
-        {
-        }
+        public Intent() { }
 
         public Intent(string action)
         {
@@ -122,154 +73,59 @@ namespace Android.Content
             Data = uri;
         }
 
-        public Intent(Context packageContext, System.Type type)
+        public Intent(Context packageContext, Type type)
         {
             Component = type;
         }
 
-        /// <summary>The activity class this intent names (null: an intent for another app).</summary>
-        public System.Type Component { get; private set; }
+        // The activity class this intent names (null: an intent for another app).
+        internal Type Component { get; }
+
+        // Set by the device on the target of a chooser it unwraps (for printing).
+        internal string ChooserTitle;
 
         public string Action { get; set; }
 
         public Android.Net.Uri Data { get; private set; }
 
-        public string Type { get; private set; }
+        internal string Type { get; private set; }
 
-        public ActivityFlags Flags { get; private set; }
+        internal ActivityFlags Flags { get; private set; }
 
-        public Bundle Extras
-        {
-            get { return extras; }
-        }
+        public Bundle Extras { get; private set; }
 
-        Intent Put(string name, object value)
-        {
-            if (extras == null)
-                extras = new Bundle();
-            extras.Values[name] = value;
-            return this;
-        }
+        Intent Put(string name, object value) => this.Also(() => (Extras ?? (Extras = new Bundle())).Values[name] = value);
 
-        public Intent PutExtra(string name, string value)
-        {
-            return Put(name, value);
-        }
+        public Intent PutExtra(string name, string value) => Put(name, value);
 
-        public Intent PutExtra(string name, string[] value)
-        {
-            return Put(name, value);
-        }
+        public Intent PutExtra(string name, string[] value) => Put(name, value);
 
-        public Intent PutExtra(string name, int value)
-        {
-            return Put(name, value);
-        }
+        public Intent PutExtra(string name, int value) => Put(name, value);
 
-        public Intent PutExtra(string name, IParcelable value)
-        {
-            return Put(name, value);
-        }
+        public Intent PutExtra(string name, IParcelable value) => Put(name, value);
 
-        public bool HasExtra(string name)
-        {
-            return extras != null && extras.Values.ContainsKey(name);
-        }
+        public bool HasExtra(string name) => Extras != null && Extras.Values.ContainsKey(name);
 
-        public string GetStringExtra(string name)
-        {
-            object v = null;
-            if (extras != null)
-                extras.Values.TryGetValue(name, out v);
-            return v as string;
-        }
+        public string GetStringExtra(string name) => Extras?[name] as string;
 
-        public int GetIntExtra(string name, int defaultValue)
-        {
-            object v = null;
-            if (extras != null)
-                extras.Values.TryGetValue(name, out v);
-            return v is int ? (int)v : defaultValue;
-        }
+        public int GetIntExtra(string name, int defaultValue) => Extras?[name] is int i ? i : defaultValue;
 
-        public Intent AddFlags(ActivityFlags flags)
-        {
-            Flags |= flags;
-            return this;
-        }
+        public Intent AddFlags(ActivityFlags flags) => this.Also(() => Flags |= flags);
 
-        public Intent SetFlags(ActivityFlags flags)
-        {
-            Flags = flags;
-            return this;
-        }
+        public Intent SetFlags(ActivityFlags flags) => this.Also(() => Flags = flags);
 
-        public Intent SetData(Android.Net.Uri data)
-        {
-            Data = data;
-            return this;
-        }
+        public Intent SetData(Android.Net.Uri data) => this.Also(() => Data = data);
 
-        public Intent SetType(string type)
-        {
-            Type = type;
-            return this;
-        }
+        public Intent SetType(string type) => this.Also(() => Type = type);
 
-        public Intent SetAction(string action)
-        {
-            Action = action;
-            return this;
-        }
+        public Intent SetAction(string action) => this.Also(() => Action = action);
 
-        public static Intent CreateChooser(Intent target, string title)
-        {
-            var chooser = new Intent(ActionChooser);
-            chooser.Put(ExtraIntent, target);
-            chooser.Put(ExtraTitle, title);
-            return chooser;
-        }
-
-        /// <summary>Set by the device on the target of a chooser it unwraps (for printing).</summary>
-        internal string ChooserTitle { get; set; }
-
-        /// <summary>The extras as the device prints them.</summary>
-        internal IEnumerable<KeyValuePair<string, object>> ExtraValues
-        {
-            get { return extras == null ? Enumerable.Empty<KeyValuePair<string, object>>() : extras.Values; }
-        }
+        public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser).Put(ExtraIntent, target).Put(ExtraTitle, title);
     }
 
-    public interface ISharedPreferencesEditor
-    {
-        ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
-        bool Commit();
-        void Apply();
-    }
+    public interface ISharedPreferences { }
 
-    public interface ISharedPreferences
-    {
-        string GetString(string key, string defValue);
-        int GetInt(string key, int defValue);
-        bool GetBoolean(string key, bool defValue);
-        bool Contains(string key);
-        ISharedPreferencesEditor Edit();
-    }
-
-    public class ActivityNotFoundException : Java.Lang.Exception
-    {
-        public ActivityNotFoundException()
-        {
-        }
-
-        public ActivityNotFoundException(string message) : base(message)
-        {
-        }
-    }
+    public class ActivityNotFoundException : Java.Lang.Exception { }
 
     public class DialogClickEventArgs : EventArgs
     {
@@ -278,7 +134,7 @@ namespace Android.Content
             Which = which;
         }
 
-        public int Which { get; private set; }
+        public int Which { get; }
     }
 }
 
@@ -286,12 +142,9 @@ namespace Android.Content.PM
 {
     public enum ScreenOrientation
     {
-        Unspecified = -1,
-        Landscape = 0,
         Portrait = 1,
     }
 
-    [Flags]
     public enum PackageInfoFlags
     {
         MatchDefaultOnly = 0x10000,
@@ -309,9 +162,6 @@ namespace Android.Content.PM
 
     public class PackageManager : Java.Lang.Object
     {
-        internal static readonly PackageManager Instance = new PackageManager();
-
-        /// <summary>One entry when an app registered with the device answers the intent's action.</summary>
         public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags)
         {
             var list = new List<ResolveInfo>();
@@ -326,21 +176,8 @@ namespace Android.Content.Res
 {
     public class Resources : Java.Lang.Object
     {
-        internal static readonly Resources Instance = new Resources();
+        public Android.Graphics.Color GetColor(int id) => AndroidStandIn.ResourceMap.GetColor(id);
 
-        public Android.Graphics.Color GetColor(int id)
-        {
-            return AndroidStandIn.ResourceMap.GetColor(id);
-        }
-
-        public Android.Graphics.Drawables.Drawable GetDrawable(int id)
-        {
-            return AndroidStandIn.ResourceMap.GetDrawable(id);
-        }
-
-        public string GetString(int id)
-        {
-            return AndroidStandIn.ResourceMap.GetString(id);
-        }
+        public Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.Drawable { Name = AndroidStandIn.ResourceMap.Name(id) };
     }
 }

@@ -1,7 +1,5 @@
-// Stand-in for the Android support libraries (Xamarin.Android.Support.*): V4 (ActivityOptionsCompat, Pair, ViewPager,
-// PagerAdapter, NestedScrollView), V7 (AppCompatActivity, ActionBar, AlertDialog, RecyclerView, Toolbar),
-// V13 (FragmentStatePagerAdapter) and Design (CoordinatorLayout, AppBarLayout, CollapsingToolbarLayout,
-// FloatingActionButton, Snackbar).
+// Stand-in for the Android support libraries (Xamarin.Android.Support.*): V4, V7 (AppCompat, RecyclerView),
+// V13 (FragmentStatePagerAdapter) and Design.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,15 +15,7 @@ namespace Android.Support.V4.Util
 {
     public class Pair : Java.Lang.Object
     {
-        public Pair(Java.Lang.Object first, Java.Lang.Object second)
-        {
-            First = first;
-            Second = second;
-        }
-
-        public Java.Lang.Object First { get; private set; }
-
-        public Java.Lang.Object Second { get; private set; }
+        public Pair(Java.Lang.Object first, Java.Lang.Object second) { }
     }
 }
 
@@ -33,15 +23,9 @@ namespace Android.Support.V4.App
 {
     public class ActivityOptionsCompat : Java.Lang.Object
     {
-        public static ActivityOptionsCompat MakeSceneTransitionAnimation(Activity activity, params Android.Support.V4.Util.Pair[] sharedElements)
-        {
-            return new ActivityOptionsCompat();
-        }
+        public static ActivityOptionsCompat MakeSceneTransitionAnimation(Activity activity, params Android.Support.V4.Util.Pair[] sharedElements) => new ActivityOptionsCompat();
 
-        public Bundle ToBundle()
-        {
-            return new Bundle();
-        }
+        public Bundle ToBundle() => new Bundle();
     }
 }
 
@@ -49,13 +33,7 @@ namespace Android.Support.V4.Widget
 {
     public class NestedScrollView : FrameLayout
     {
-        public NestedScrollView(Context context) : base(context)
-        {
-        }
-
-        public NestedScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public NestedScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }
 
@@ -63,151 +41,74 @@ namespace Android.Support.V4.View
 {
     public abstract class PagerAdapter : Java.Lang.Object
     {
-        internal readonly List<ViewPager> Observers = new List<ViewPager>();
-
         public abstract int Count { get; }
 
-        public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position)
-        {
-            throw new NotSupportedException("Required method InstantiateItem was not overridden");
-        }
+        public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position) => null;
 
-        public virtual bool IsViewFromObject(Android.Views.View view, Java.Lang.Object @object)
-        {
-            return view == @object;
-        }
+        public virtual bool IsViewFromObject(Android.Views.View view, Java.Lang.Object @object) => view == @object;
 
-        public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
-        {
-            container.RemoveView(@object as Android.Views.View);
-        }
-
-        public void NotifyDataSetChanged()
-        {
-            Device.OnUi(() =>
-            {
-                foreach (var pager in Observers.ToList())
-                    pager.Populate();
-            });
-        }
+        public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) => container.RemoveView(@object as Android.Views.View);
     }
 
-    /// <summary>Instantiates every page at once (they become its children); the device prints only the current one.</summary>
+    // Instantiates every page at once (they become its children); the device prints only the current one.
     public class ViewPager : ViewGroup
     {
         PagerAdapter adapter;
-        int current;
-        readonly List<Java.Lang.Object> pages = new List<Java.Lang.Object>();
+        readonly List<Java.Lang.Object> pages = new();
 
-        public ViewPager(Context context) : base(context)
-        {
-        }
+        public ViewPager(Context context) : base(context) { }
 
-        public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public class PageSelectedEventArgs : EventArgs
-        {
-            public PageSelectedEventArgs(int position)
-            {
-                Position = position;
-            }
-
-            public int Position { get; private set; }
-        }
+        public class PageSelectedEventArgs : EventArgs { }
 
         public event EventHandler<PageSelectedEventArgs> PageSelected;
 
         public PagerAdapter Adapter
         {
-            get { return adapter; }
+            get => adapter;
             set
             {
-                Clear();
-                if (adapter != null)
-                    adapter.Observers.Remove(this);
+                for (int i = 0; i < pages.Count; i++)
+                    adapter.DestroyItem(this, i, pages[i]);
+                pages.Clear();
+                RemoveAllViews();
                 adapter = value;
-                if (adapter != null)
-                    adapter.Observers.Add(this);
-                Populate();
+                int count = adapter == null ? 0 : adapter.Count;
+                for (int i = 0; i < count; i++)
+                    pages.Add(adapter.InstantiateItem(this, i));
+                if (count > 0 && CurrentItem >= count)
+                    CurrentItem = count - 1;
             }
         }
 
-        public int CurrentItem
-        {
-            get { return current; }
-            set { SetCurrentItem(value, true); }
-        }
+        public int CurrentItem { get; private set; }
 
         public void SetCurrentItem(int item, bool smoothScroll)
         {
             int count = adapter == null ? 0 : adapter.Count;
             if (count > 0)
                 item = Math.Max(0, Math.Min(item, count - 1));
-            bool changed = item != current;
-            current = item;
-            var handler = PageSelected;
-            if (changed && adapter != null && handler != null)
-                handler(this, new PageSelectedEventArgs(item));
+            bool changed = item != CurrentItem;
+            CurrentItem = item;
+            if (changed && adapter != null)
+                PageSelected?.Invoke(this, new PageSelectedEventArgs());
         }
 
-        public virtual bool OnTouchEvent(MotionEvent e)
-        {
-            return false;
-        }
+        public virtual bool OnTouchEvent(MotionEvent e) => false;
 
-        public virtual bool OnInterceptTouchEvent(MotionEvent ev)
-        {
-            return false;
-        }
-
-        void Clear()
-        {
-            if (adapter != null)
-                for (int i = 0; i < pages.Count; i++)
-                    adapter.DestroyItem(this, i, pages[i]);
-            pages.Clear();
-            RemoveAllViews();
-        }
-
-        internal void Populate()
-        {
-            Clear();
-            if (adapter == null)
-                return;
-            int count = adapter.Count;
-            for (int i = 0; i < count; i++)
-                pages.Add(adapter.InstantiateItem(this, i));
-            if (count > 0 && current >= count)
-                current = count - 1;
-        }
-
-        internal int PageCount
-        {
-            get { return pages.Count; }
-        }
+        public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
 
         internal Android.Views.View PageView(int position)
         {
-            if (adapter == null || position < 0 || position >= pages.Count)
+            if (position < 0 || position >= pages.Count)
                 return null;
             return Children.FirstOrDefault(c => adapter.IsViewFromObject(c, pages[position]));
         }
 
-        internal override IEnumerable<Android.Views.View> ShownChildren
-        {
-            get
-            {
-                var v = PageView(current);
-                return v == null ? Enumerable.Empty<Android.Views.View>() : new[] { v };
-            }
-        }
+        internal override IEnumerable<Android.Views.View> ShownChildren => new[] { PageView(CurrentItem) }.Where(v => v != null);
 
-        internal override string Describe()
-        {
-            return "page " + current + " (" + pages.Count + " pages)";
-        }
+        internal override string Describe() => "page " + CurrentItem + " (" + pages.Count + " pages)";
     }
 }
 
@@ -231,18 +132,12 @@ namespace Android.Support.V13.App
             return fragment;
         }
 
-        public override bool IsViewFromObject(Android.Views.View view, Java.Lang.Object @object)
-        {
-            var fragment = @object as Fragment;
-            return fragment != null && fragment.View == view;
-        }
+        public override bool IsViewFromObject(View view, Java.Lang.Object @object) => (@object as Fragment)?.View == view;
 
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
         {
-            var fragment = @object as Fragment;
-            if (fragment == null)
-                return;
-            manager.Detach(fragment);
+            var fragment = (Fragment)@object;
+            manager.Active.Remove(fragment);
             container.RemoveView(fragment.View);
         }
     }
@@ -252,75 +147,47 @@ namespace Android.Support.V7.Widget
 {
     public class Toolbar : ViewGroup
     {
-        public Toolbar(Context context) : base(context)
-        {
-        }
-
-        public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
-        public string Title { get; set; }
+        public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
-        public LinearLayoutManager(Context context)
-        {
-        }
+        public LinearLayoutManager(Context context) { }
     }
 
-    /// <summary>Creates and binds a row for every item (at the next layout pass, i.e. a UI post).</summary>
+    // Creates and binds a row for every item (at the next layout pass, i.e. a UI post).
     public class RecyclerView : ViewGroup
     {
         Adapter adapter;
         LayoutManager layoutManager;
-        readonly List<ViewHolder> holders = new List<ViewHolder>();
+        readonly List<ViewHolder> holders = new();
         readonly List<int[]> inserted = new List<int[]>();
         bool fullRebind, layoutPending;
 
-        public RecyclerView(Context context) : base(context)
-        {
-        }
+        public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
-        public abstract class LayoutManager : Java.Lang.Object
-        {
-        }
+        public abstract class LayoutManager : Java.Lang.Object { }
 
         public abstract class ViewHolder : Java.Lang.Object
         {
-            protected ViewHolder(Android.Views.View itemView)
+            protected ViewHolder(View itemView)
             {
-                if (itemView == null)
-                    throw new ArgumentNullException(nameof(itemView), "itemView may not be null");
                 ItemView = itemView;
                 Position = -1;
             }
 
-            public Android.Views.View ItemView { get; private set; }
+            public View ItemView { get; }
 
             public int Position { get; internal set; }
 
-            public int AdapterPosition
-            {
-                get { return Position; }
-            }
+            public int AdapterPosition => Position;
 
-            public int LayoutPosition
-            {
-                get { return Position; }
-            }
-
-            internal int ViewType { get; set; }
+            internal int ViewType;
         }
 
         public abstract class Adapter : Java.Lang.Object
         {
-            internal readonly List<RecyclerView> Observers = new List<RecyclerView>();
+            internal readonly List<RecyclerView> Observers = new();
 
             public abstract int ItemCount { get; }
 
@@ -328,61 +195,33 @@ namespace Android.Support.V7.Widget
 
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
 
-            public virtual int GetItemViewType(int position)
-            {
-                return 0;
-            }
+            public virtual int GetItemViewType(int position) => 0;
 
-            public void NotifyDataSetChanged()
-            {
-                Device.OnUi(() =>
-                {
-                    foreach (var r in Observers.ToList())
-                        r.RequestLayout(true, null);
-                });
-            }
+            public void NotifyDataSetChanged() => Device.OnUi(() => Observers.ToList().ForEach(r => r.RequestLayout(null)));
 
-            public void NotifyItemRangeInserted(int positionStart, int itemCount)
-            {
-                Device.OnUi(() =>
-                {
-                    foreach (var r in Observers.ToList())
-                        r.RequestLayout(false, new[] { positionStart, itemCount });
-                });
-            }
+            public void NotifyItemRangeInserted(int positionStart, int itemCount) => Device.OnUi(() => Observers.ToList().ForEach(r => r.RequestLayout(new[] { positionStart, itemCount })));
         }
 
         public void SetAdapter(Adapter adapter)
         {
-            if (this.adapter != null)
-                this.adapter.Observers.Remove(this);
+            this.adapter?.Observers.Remove(this);
             this.adapter = adapter;
-            if (adapter != null)
-                adapter.Observers.Add(this);
+            adapter?.Observers.Add(this);
             holders.Clear();
             RemoveAllViews();
-            RequestLayout(true, null);
-        }
-
-        public Adapter GetAdapter()
-        {
-            return adapter;
+            RequestLayout(null);
         }
 
         public void SetLayoutManager(LayoutManager layout)
         {
             layoutManager = layout;
-            RequestLayout(true, null);
+            RequestLayout(null);
         }
 
-        public LayoutManager GetLayoutManager()
+        // range null: every row changed; else {start, count} of inserted rows.
+        internal void RequestLayout(int[] range)
         {
-            return layoutManager;
-        }
-
-        internal void RequestLayout(bool all, int[] range)
-        {
-            if (all)
+            if (range == null)
             {
                 fullRebind = true;
                 inserted.Clear();
@@ -400,26 +239,20 @@ namespace Android.Support.V7.Widget
             layoutPending = false;
             if (adapter == null || layoutManager == null)
                 return; // as Android: no layout manager, no rows
-            var ranges = inserted.ToList();
-            inserted.Clear();
             bool all = fullRebind;
             fullRebind = false;
             if (!all)
             {
-                foreach (var r in ranges)
-                {
-                    int start = Math.Max(0, Math.Min(r[0], holders.Count));
-                    for (int i = 0; i < r[1]; i++)
-                        holders.Insert(start + i, null);
-                }
-                if (holders.Count != adapter.ItemCount)
-                    all = true;
+                foreach (var r in inserted)
+                    holders.InsertRange(Math.Max(0, Math.Min(r[0], holders.Count)), new ViewHolder[r[1]]);
+                all = holders.Count != adapter.ItemCount;
             }
+            inserted.Clear();
             if (all)
             {
                 int count = adapter.ItemCount;
-                while (holders.Count > count)
-                    holders.RemoveAt(holders.Count - 1);
+                if (holders.Count > count)
+                    holders.RemoveRange(count, holders.Count - count);
                 while (holders.Count < count)
                     holders.Add(null);
             }
@@ -428,21 +261,17 @@ namespace Android.Support.V7.Widget
             for (int i = 0; i < holders.Count; i++)
             {
                 var h = holders[i];
-                if (h != null && all && h.ViewType != adapter.GetItemViewType(i))
-                    h = null;
-                if (h == null)
+                bool fresh = h == null || all && h.ViewType != adapter.GetItemViewType(i);
+                if (fresh)
                 {
                     int type = adapter.GetItemViewType(i);
-                    h = adapter.OnCreateViewHolder(this, type);
+                    h = holders[i] = adapter.OnCreateViewHolder(this, type);
                     h.ViewType = type;
-                    holders[i] = h;
-                    toBind.Add(i);
                 }
-                else if (all)
+                if (fresh || all)
                     toBind.Add(i);
                 h.Position = i;
-                if (h.ItemView.ParentGroup != null)
-                    h.ItemView.ParentGroup.RemoveView(h.ItemView);
+                h.ItemView.ParentGroup?.RemoveView(h.ItemView);
                 AddView(h.ItemView);
             }
             foreach (int i in toBind)
@@ -456,10 +285,7 @@ namespace Android.Support.V7.Widget
             holders[position].ItemView.PerformClick();
         }
 
-        internal override string Describe()
-        {
-            return Children.Count + " rows";
-        }
+        internal override string Describe() => Children.Count + " rows";
     }
 }
 
@@ -476,130 +302,67 @@ namespace Android.Support.V7.App
 
         public string Title
         {
-            get { return activity.Title; }
-            set { activity.Title = value; }
+            get => activity.Title;
+            set => activity.Title = value;
         }
 
-        public void SetHomeButtonEnabled(bool enabled)
-        {
-        }
+        public void SetHomeButtonEnabled(bool enabled) { }
 
-        public void SetDisplayShowTitleEnabled(bool showTitle)
-        {
-        }
+        public void SetDisplayShowTitleEnabled(bool showTitle) { }
 
-        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp)
-        {
-        }
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
 
-        public void SetDisplayShowHomeEnabled(bool showHome)
-        {
-        }
+        public void SetDisplayShowHomeEnabled(bool showHome) { }
     }
 
     public class AppCompatActivity : Activity
     {
-        ActionBar actionBar;
+        public ActionBar SupportActionBar => new ActionBar(this);
 
-        public ActionBar SupportActionBar
-        {
-            get { return actionBar ?? (actionBar = new ActionBar(this)); }
-        }
+        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) { }
 
-        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar)
-        {
-        }
-
-        public void SupportFinishAfterTransition()
-        {
-            Finish();
-        }
+        public void SupportFinishAfterTransition() => Finish();
     }
 
     public class AlertDialog : Java.Lang.Object
     {
         internal readonly Context Context;
         internal string Title, Message;
-        internal Android.Views.View View;
+        internal View View;
         internal bool Cancelable = true;
-        internal readonly List<Tuple<string, int, EventHandler<DialogClickEventArgs>>> Buttons = new List<Tuple<string, int, EventHandler<DialogClickEventArgs>>>();
-        internal string[] Items;
-        internal EventHandler<DialogClickEventArgs> ItemsHandler;
+        // The positive and the negative button (which -1, -2), then the list items (which 0, 1...).
+        internal readonly string[] Buttons = new string[2];
+        internal string[] Items = new string[0];
+        internal readonly EventHandler<DialogClickEventArgs>[] Handlers = new EventHandler<DialogClickEventArgs>[3];
 
         internal AlertDialog(Context context)
         {
             Context = context;
         }
 
-        public bool IsShowing
-        {
-            get { return Device.Dialogs.Contains(this); }
-        }
+        public void SetView(View view) => View = view;
 
-        public void SetTitle(string title)
-        {
-            Title = title;
-        }
+        public void SetCanceledOnTouchOutside(bool cancel) { }
 
-        public void SetMessage(string message)
+        public void Show() => Device.OnUi(() =>
         {
-            Message = message;
-        }
+            if (!Device.Dialogs.Contains(this))
+                Device.Dialogs.Add(this);
+        });
 
-        public void SetView(Android.Views.View view)
-        {
-            View = view;
-        }
+        public void Cancel() => Dismiss();
 
-        public void SetCancelable(bool flag)
-        {
-            Cancelable = flag;
-        }
+        public void Dismiss() => Device.OnUi(() => Device.Dialogs.Remove(this));
 
-        public void SetCanceledOnTouchOutside(bool cancel)
-        {
-        }
-
-        public void Show()
-        {
-            Device.OnUi(() =>
-            {
-                if (!Device.Dialogs.Contains(this))
-                    Device.Dialogs.Add(this);
-            });
-        }
-
-        public void Cancel()
-        {
-            Dismiss();
-        }
-
-        public void Dismiss()
-        {
-            Device.OnUi(() => Device.Dialogs.Remove(this));
-        }
-
-        /// <summary>Presses the button (or list item) with that text; false if there is none.</summary>
+        // Presses the button (or list item) with that text.
         internal bool Press(string text)
         {
-            foreach (var b in Buttons)
-                if (string.Equals(b.Item1, text, StringComparison.OrdinalIgnoreCase))
-                {
-                    if (b.Item3 != null)
-                        b.Item3(this, new DialogClickEventArgs(b.Item2));
-                    Dismiss();
-                    return true;
-                }
-            if (Items != null)
-                for (int i = 0; i < Items.Length; i++)
-                    if (string.Equals(Items[i], text, StringComparison.OrdinalIgnoreCase))
-                    {
-                        if (ItemsHandler != null)
-                            ItemsHandler(this, new DialogClickEventArgs(i));
-                        Dismiss();
-                        return true;
-                    }
-            return false;
+            int i = Array.FindIndex(Buttons.Concat(Items).ToArray(), b => string.Equals(b, text, StringComparison.OrdinalIgnoreCase));
+            if (i < 0)
+                return false;
+            Handlers[Math.Min(i, 2)]?.Invoke(this, new DialogClickEventArgs(i < 2 ? -1 - i : i - 2));
+            Dismiss();
+            return true;
         }
 
         public class Builder : Java.Lang.Object
@@ -611,63 +374,32 @@ namespace Android.Support.V7.App
                 dialog = new AlertDialog(context);
             }
 
-            public Builder(Context context, int themeResId) : this(context)
-            {
-            }
+            public Builder(Context context, int themeResId) : this(context) { }
 
-            public Builder SetTitle(string title)
-            {
-                dialog.Title = title;
-                return this;
-            }
+            public Builder SetTitle(string title) => this.Also(() => dialog.Title = title);
 
-            public Builder SetMessage(string message)
-            {
-                dialog.Message = message;
-                return this;
-            }
+            public Builder SetMessage(string message) => this.Also(() => dialog.Message = message);
 
-            public Builder SetView(Android.Views.View view)
-            {
-                dialog.View = view;
-                return this;
-            }
+            public Builder SetView(View view) => this.Also(() => dialog.View = view);
 
-            public Builder SetCancelable(bool cancelable)
-            {
-                dialog.Cancelable = cancelable;
-                return this;
-            }
+            public Builder SetCancelable(bool cancelable) => this.Also(() => dialog.Cancelable = cancelable);
 
-            Builder Button(string text, int which, EventHandler<DialogClickEventArgs> handler)
+            Builder Set(int index, string[] texts, EventHandler<DialogClickEventArgs> handler) => this.Also(() =>
             {
-                dialog.Buttons.RemoveAll(b => b.Item2 == which);
-                dialog.Buttons.Add(Tuple.Create(text, which, handler));
-                dialog.Buttons.Sort((a, b) => a.Item2.CompareTo(b.Item2) * -1);
-                return this;
-            }
+                if (index < 2)
+                    dialog.Buttons[index] = texts[0];
+                else
+                    dialog.Items = texts;
+                dialog.Handlers[index] = handler;
+            });
 
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                return Button(text, -1, handler);
-            }
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Set(0, new[] { text }, handler);
 
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                return Button(text, -2, handler);
-            }
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Set(1, new[] { text }, handler);
 
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
-            {
-                dialog.Items = items;
-                dialog.ItemsHandler = handler;
-                return this;
-            }
+            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) => Set(2, items, handler);
 
-            public AlertDialog Create()
-            {
-                return dialog;
-            }
+            public AlertDialog Create() => dialog;
 
             public AlertDialog Show()
             {
@@ -682,70 +414,38 @@ namespace Android.Support.Design.Widget
 {
     public class CoordinatorLayout : ViewGroup
     {
-        public CoordinatorLayout(Context context) : base(context)
-        {
-        }
-
-        public CoordinatorLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public CoordinatorLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class AppBarLayout : LinearLayout
     {
-        public AppBarLayout(Context context) : base(context)
-        {
-        }
-
-        public AppBarLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public AppBarLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public interface IOnOffsetChangedListener
         {
             void OnOffsetChanged(AppBarLayout appBarLayout, int verticalOffset);
         }
 
-        /// <summary>The listener hears the expanded bar (offset 0) at the next layout pass, as on Android.</summary>
-        public void AddOnOffsetChangedListener(IOnOffsetChangedListener listener)
-        {
-            Device.Post(() => listener.OnOffsetChanged(this, 0));
-        }
+        // Hears the expanded bar (offset 0) at the next layout pass.
+        public void AddOnOffsetChangedListener(IOnOffsetChangedListener listener) => Device.Post(() => listener.OnOffsetChanged(this, 0));
     }
 
     public class CollapsingToolbarLayout : FrameLayout
     {
-        public CollapsingToolbarLayout(Context context) : base(context)
-        {
-        }
-
-        public CollapsingToolbarLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public CollapsingToolbarLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public string Title { get; set; }
 
-        internal override string Describe()
-        {
-            return string.IsNullOrEmpty(Title) ? "" : Printer.Quote(Title);
-        }
+        internal override string Describe() => string.IsNullOrEmpty(Title) ? "" : Printer.Quote(Title);
     }
 
-    public class FloatingActionButton : ImageButton
+    public class FloatingActionButton : ImageView
     {
-        public FloatingActionButton(Context context) : base(context)
-        {
-        }
-
-        public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class Snackbar : Java.Lang.Object
     {
-        public const int LengthIndefinite = -2;
-        public const int LengthShort = -1;
         public const int LengthLong = 0;
 
         readonly string text;
@@ -755,21 +455,10 @@ namespace Android.Support.Design.Widget
             this.text = text;
         }
 
-        public static Snackbar Make(Android.Views.View view, string text, int duration)
-        {
-            if (view == null)
-                throw new ArgumentNullException(nameof(view), "No suitable parent found from the given view. Please provide a valid view.");
-            return new Snackbar(text);
-        }
+        public static Snackbar Make(View view, string text, int duration) => new Snackbar(text);
 
-        public Snackbar SetAction(string text, Action<Android.Views.View> listener)
-        {
-            return this;
-        }
+        public Snackbar SetAction(string text, Action<View> listener) => this;
 
-        public void Show()
-        {
-            Device.OnUi(() => Device.Snackbars.Add(text));
-        }
+        public void Show() => Device.OnUi(() => Device.Snackbars.Add(text));
     }
 }

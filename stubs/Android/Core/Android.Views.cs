@@ -21,8 +21,6 @@ namespace Android.Views
     {
         Down = 0,
         Up = 1,
-        Move = 2,
-        Cancel = 3,
     }
 
     public class MotionEvent : Java.Lang.Object
@@ -32,29 +30,24 @@ namespace Android.Views
             Action = action;
         }
 
-        public MotionEventActions Action { get; private set; }
-    }
-
-    public interface IViewParent
-    {
+        public MotionEventActions Action { get; }
     }
 
     public class View : Java.Lang.Object
     {
-        internal static readonly IBinder Token = new WindowTokenBinder();
-        readonly Dictionary<int, Java.Lang.Object> tags = new Dictionary<int, Java.Lang.Object>();
-        ViewTreeObserver observer;
+        sealed class Binder : Java.Lang.Object, IBinder { }
+
+        static readonly IBinder token = new Binder();
+        readonly Dictionary<int, Java.Lang.Object> tags = new();
 
         public View(Context context)
         {
             Context = context;
         }
 
-        public View(Context context, IAttributeSet attrs) : this(context)
-        {
-        }
+        public View(Context context, IAttributeSet attrs) : this(context) { }
 
-        public Context Context { get; private set; }
+        public Context Context { get; }
 
         public int Id { get; set; }
 
@@ -62,14 +55,7 @@ namespace Android.Views
 
         public bool Enabled { get; set; } = true;
 
-        public IViewParent Parent
-        {
-            get { return ParentGroup; }
-        }
-
         internal ViewGroup ParentGroup { get; set; }
-
-        internal int BackgroundResource { get; private set; }
 
         public event EventHandler Click;
 
@@ -77,254 +63,116 @@ namespace Android.Views
 
         public class TouchEventArgs : EventArgs
         {
-            public TouchEventArgs(bool handled, MotionEvent e)
+            internal TouchEventArgs(MotionEvent e)
             {
-                Handled = handled;
                 Event = e;
             }
 
-            public bool Handled { get; set; }
-
-            public MotionEvent Event { get; private set; }
+            public MotionEvent Event { get; }
         }
 
-        /// <summary>Raises Click as a tap does; returns whether a listener was there.</summary>
-        public virtual bool PerformClick()
-        {
-            var handler = Click;
-            if (handler == null)
-                return false;
-            handler(this, EventArgs.Empty);
-            return true;
-        }
+        internal virtual void PerformClick() => Click?.Invoke(this, EventArgs.Empty);
 
-        internal bool HasClickOrTouch
-        {
-            get { return Click != null || Touch != null; }
-        }
+        internal void DispatchTouch(MotionEventActions action) => Touch?.Invoke(this, new TouchEventArgs(new MotionEvent(action)));
 
-        internal void DispatchTouch(MotionEventActions action)
-        {
-            var handler = Touch;
-            if (handler != null)
-                handler(this, new TouchEventArgs(true, new MotionEvent(action)));
-        }
-
-        public T FindViewById<T>(int id) where T : View
-        {
-            return (T)FindViewById(id);
-        }
+        public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 
         public View FindViewById(int id)
         {
-            return Find(v => v.Id == id);
-        }
-
-        internal View Find(Func<View, bool> match)
-        {
-            if (match(this))
+            if (Id == id)
                 return this;
-            var group = this as ViewGroup;
-            if (group != null)
-                foreach (var child in group.Children.ToList())
-                {
-                    var found = child.Find(match);
-                    if (found != null)
-                        return found;
-                }
-            return null;
+            return (this as ViewGroup)?.Children.ToList().Select(c => c.FindViewById(id)).FirstOrDefault(v => v != null);
         }
 
-        public void SetTag(int key, Java.Lang.Object tag)
-        {
-            tags[key] = tag;
-        }
+        public void SetTag(int key, Java.Lang.Object tag) => tags[key] = tag;
 
-        public Java.Lang.Object GetTag(int key)
-        {
-            Java.Lang.Object tag;
-            return tags.TryGetValue(key, out tag) ? tag : null;
-        }
+        public Java.Lang.Object GetTag(int key) => tags.TryGetValue(key, out var tag) ? tag : null;
 
-        public void SetBackgroundResource(int resid)
-        {
-            BackgroundResource = resid;
-        }
+        public void SetBackgroundResource(int resid) { }
 
-        public void Invalidate()
-        {
-        }
+        public void Invalidate() { }
 
-        public ViewTreeObserver ViewTreeObserver
-        {
-            get { return observer ?? (observer = new ViewTreeObserver()); }
-        }
+        public ViewTreeObserver ViewTreeObserver => new ViewTreeObserver();
 
-        public IBinder WindowToken
-        {
-            get { return Token; }
-        }
+        public IBinder WindowToken => token;
 
-        public View RootView
-        {
-            get
-            {
-                View v = this;
-                while (v.ParentGroup != null)
-                    v = v.ParentGroup;
-                return v;
-            }
-        }
+        public View RootView => ParentGroup?.RootView ?? this;
 
-        public void GetHitRect(Android.Graphics.Rect outRect)
-        {
-        }
+        public void GetHitRect(Android.Graphics.Rect outRect) { }
 
-        public bool GetLocalVisibleRect(Android.Graphics.Rect r)
-        {
-            return IsShownIn(null);
-        }
+        // Visible, and so are all its parents.
+        public bool GetLocalVisibleRect(Android.Graphics.Rect r) => Visibility == ViewStates.Visible && (ParentGroup?.GetLocalVisibleRect(r) ?? true);
 
-        internal bool IsIn(View root)
-        {
-            for (View v = this; v != null; v = v.ParentGroup)
-                if (v == root)
-                    return true;
-            return false;
-        }
+        internal bool IsIn(View root) => this == root || ParentGroup != null && ParentGroup.IsIn(root);
 
-        /// <summary>Visible, and so are all its parents up to root (null: the top).</summary>
-        internal bool IsShownIn(View root)
-        {
-            for (View v = this; v != null && v != root; v = v.ParentGroup)
-                if (v.Visibility != ViewStates.Visible)
-                    return false;
-            return root == null || root.Visibility == ViewStates.Visible;
-        }
-
-        /// <summary>What the device prints after the id and kind ("" for nothing).</summary>
-        internal virtual string Describe()
-        {
-            return "";
-        }
-
-        sealed class WindowTokenBinder : Java.Lang.Object, IBinder
-        {
-        }
+        // What the device prints after the id and kind.
+        internal virtual string Describe() => "";
     }
 
-    public class ViewGroup : View, IViewParent
+    public class ViewGroup : View
     {
-        internal readonly List<View> Children = new List<View>();
+        internal readonly List<View> Children = new();
 
-        public ViewGroup(Context context) : base(context)
-        {
-        }
+        public ViewGroup(Context context) : base(context) { }
 
-        public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public class LayoutParams : Java.Lang.Object
         {
-            public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
 
-            public LayoutParams(int width, int height)
-            {
-                Width = width;
-                Height = height;
-            }
-
-            public int Width { get; set; }
-
-            public int Height { get; set; }
+            public LayoutParams(int width, int height) { }
         }
 
         public class MarginLayoutParams : LayoutParams
         {
-            public MarginLayoutParams(int width, int height) : base(width, height)
-            {
-            }
+            public MarginLayoutParams(int width, int height) : base(width, height) { }
 
-            public void SetMargins(int left, int top, int right, int bottom)
-            {
-            }
+            public void SetMargins(int left, int top, int right, int bottom) { }
         }
 
-        public int ChildCount
-        {
-            get { return Children.Count; }
-        }
+        internal View GetChildAt(int index) => index >= 0 && index < Children.Count ? Children[index] : null;
 
-        public View GetChildAt(int index)
+        public void AddView(View child)
         {
-            return index >= 0 && index < Children.Count ? Children[index] : null;
-        }
-
-        public virtual void AddView(View child)
-        {
-            AddView(child, -1);
-        }
-
-        public virtual void AddView(View child, LayoutParams @params)
-        {
-            AddView(child, -1);
-        }
-
-        public virtual void AddView(View child, int index)
-        {
-            if (child == null)
-                throw new ArgumentNullException(nameof(child), "Cannot add a null child view to a ViewGroup");
             if (child.ParentGroup != null)
-                throw new InvalidOperationException("The specified child already has a parent. You must call RemoveView() on the child's parent first.");
+                throw new InvalidOperationException("The specified child already has a parent.");
             child.ParentGroup = this;
-            if (index < 0 || index > Children.Count)
-                Children.Add(child);
-            else
-                Children.Insert(index, child);
+            Children.Add(child);
         }
 
-        public virtual void RemoveView(View view)
+        public void AddView(View child, LayoutParams @params) => AddView(child);
+
+        public void RemoveView(View view)
         {
             if (view != null && Children.Remove(view))
                 view.ParentGroup = null;
         }
 
-        public virtual void RemoveAllViews()
+        public void RemoveAllViews()
         {
-            foreach (var c in Children)
-                c.ParentGroup = null;
+            Children.ForEach(c => c.ParentGroup = null);
             Children.Clear();
         }
 
-        /// <summary>The children the device prints (a pager prints only its current page).</summary>
-        internal virtual IEnumerable<View> ShownChildren
-        {
-            get { return Children; }
-        }
+        // The children the device prints (a pager prints only its current page).
+        internal virtual IEnumerable<View> ShownChildren => Children;
     }
 
     public class ViewTreeObserver : Java.Lang.Object
     {
-        readonly List<IOnScrollChangedListener> scrollListeners = new List<IOnScrollChangedListener>();
-
         public interface IOnScrollChangedListener
         {
             void OnScrollChanged();
         }
 
-        public void AddOnScrollChangedListener(IOnScrollChangedListener listener)
-        {
-            scrollListeners.Add(listener);
-        }
+        // Nothing scrolls here, so the listener is never called.
+        public void AddOnScrollChangedListener(IOnScrollChangedListener listener) { }
     }
 
     public interface IMenuItem
     {
         int ItemId { get; }
-        bool IsVisible { get; }
         IMenuItem SetVisible(bool visible);
         IMenuItem SetTitle(string title);
     }
@@ -340,41 +188,23 @@ namespace Android.Views
         public string Title { get; set; }
         public bool IsVisible { get; set; } = true;
 
-        public IMenuItem SetVisible(bool visible)
-        {
-            IsVisible = visible;
-            return this;
-        }
+        public IMenuItem SetVisible(bool visible) => this.Also(() => IsVisible = visible);
 
-        public IMenuItem SetTitle(string title)
-        {
-            Title = title;
-            return this;
-        }
+        public IMenuItem SetTitle(string title) => this.Also(() => Title = title);
     }
 
     internal sealed class Menu : Java.Lang.Object, IMenu
     {
-        public readonly List<MenuItem> Items = new List<MenuItem>();
+        public readonly List<MenuItem> Items = new();
 
-        public IMenuItem FindItem(int id)
-        {
-            return Items.FirstOrDefault(i => i.ItemId == id);
-        }
+        public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
     }
 
     public class MenuInflater : Java.Lang.Object
     {
-        public MenuInflater(Context context)
-        {
-        }
+        public MenuInflater(Context context) { }
 
-        public void Inflate(int menuRes, IMenu menu)
-        {
-            var target = (Menu)menu;
-            foreach (var item in LayoutReader.ReadMenu(menuRes))
-                target.Items.Add(item);
-        }
+        public void Inflate(int menuRes, IMenu menu) => ((Menu)menu).Items.AddRange(LayoutReader.ReadMenu(menuRes));
     }
 
     public class LayoutInflater : Java.Lang.Object
@@ -386,33 +216,22 @@ namespace Android.Views
             this.context = context;
         }
 
-        public static LayoutInflater From(Context context)
-        {
-            return new LayoutInflater(context);
-        }
+        public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
-        public View Inflate(int resource, ViewGroup root)
-        {
-            return Inflate(resource, root, root != null);
-        }
+        public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
             View view = LayoutReader.Inflate(context, resource);
-            if (root != null && attachToRoot)
-            {
-                root.AddView(view);
-                return root;
-            }
-            return view;
+            if (root == null || !attachToRoot)
+                return view;
+            root.AddView(view);
+            return root;
         }
     }
 
-    [Flags]
     public enum WindowManagerFlags
     {
-        KeepScreenOn = 0x80,
-        Fullscreen = 0x400,
         DrawsSystemBarBackgrounds = unchecked((int)0x80000000),
     }
 
@@ -425,38 +244,20 @@ namespace Android.Views
             this.activity = activity;
         }
 
-        internal WindowManagerFlags Flags { get; private set; }
+        public void AddFlags(WindowManagerFlags flags) { }
 
-        public void AddFlags(WindowManagerFlags flags)
-        {
-            Flags |= flags;
-        }
+        public void SetStatusBarColor(Android.Graphics.Color color) { }
 
-        public void SetStatusBarColor(Android.Graphics.Color color)
-        {
-        }
-
-        public View DecorView
-        {
-            get { return activity.Decor; }
-        }
+        public View DecorView => activity.Decor;
     }
 }
 
 namespace Android.Views.InputMethods
 {
-    public enum HideSoftInputFlags
-    {
-        None = 0,
-        ImplicitOnly = 1,
-        NotAlways = 2,
-    }
+    public enum HideSoftInputFlags { }
 
     public class InputMethodManager : Java.Lang.Object
     {
-        public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags)
-        {
-            return windowToken != null;
-        }
+        public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) => windowToken != null;
     }
 }

@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
 using Android.Util;
 using Android.Views;
 using AndroidStandIn;
@@ -14,236 +16,132 @@ namespace Android.Widget
     {
         string text = "";
 
-        public TextView(Context context) : base(context)
-        {
-        }
+        public TextView(Context context) : base(context) { }
 
-        public TextView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public string Text
         {
-            get { return text; }
-            set { text = value ?? ""; }
+            get => text;
+            set => text = value ?? "";
         }
 
-        internal Android.Graphics.Color TextColor { get; private set; }
+        public void SetTextColor(Color color) { }
 
-        public void SetTextColor(Android.Graphics.Color color)
-        {
-            TextColor = color;
-        }
-
-        internal override string Describe()
-        {
-            return Printer.Quote(Text);
-        }
+        internal override string Describe() => Printer.Quote(Text);
     }
 
     public class EditText : TextView
     {
-        public EditText(Context context) : base(context)
-        {
-        }
-
-        public EditText(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class Button : TextView
     {
-        public Button(Context context) : base(context)
-        {
-        }
-
-        public Button(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class CompoundButton : Button
     {
-        public CompoundButton(Context context) : base(context)
-        {
-        }
-
-        public CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public bool Checked { get; set; }
 
-        /// <summary>A tap toggles the check, then the click listener runs (as on Android).</summary>
-        public override bool PerformClick()
+        // A tap toggles the check, then the listener runs.
+        internal override void PerformClick()
         {
             Checked = !Checked;
-            return base.PerformClick();
+            base.PerformClick();
         }
 
-        internal override string Describe()
-        {
-            return (Checked ? "[x] " : "[ ] ") + base.Describe();
-        }
+        internal override string Describe() => (Checked ? "[x] " : "[ ] ") + base.Describe();
     }
 
     public class CheckBox : CompoundButton
     {
-        public CheckBox(Context context) : base(context)
-        {
-        }
-
-        public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ImageView : View
     {
-        Android.Graphics.Bitmap bitmap;
-        Android.Graphics.Drawables.Drawable drawable;
+        Bitmap bitmap;
+        Drawable drawable;
         int resource;
 
-        public ImageView(Context context) : base(context)
-        {
-        }
+        public ImageView(Context context) : base(context) { }
 
-        public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public Android.Graphics.Drawables.Drawable Drawable
-        {
-            get { return drawable; }
-        }
+        public void SetImageBitmap(Bitmap bm) => Set(bm, null, 0);
 
-        public virtual void SetImageBitmap(Android.Graphics.Bitmap bm)
+        public void SetImageDrawable(Drawable d) => Set(null, d, 0);
+
+        public void SetImageResource(int resId) => Set(null, null, resId);
+
+        void Set(Bitmap bm, Drawable d, int resId)
         {
             bitmap = bm;
-            drawable = null;
-            resource = 0;
-        }
-
-        public virtual void SetImageDrawable(Android.Graphics.Drawables.Drawable d)
-        {
             drawable = d;
-            bitmap = null;
-            resource = 0;
-        }
-
-        public virtual void SetImageResource(int resId)
-        {
             resource = resId;
-            bitmap = null;
-            drawable = null;
         }
 
         internal override string Describe()
         {
             if (bitmap != null)
                 return "[bitmap " + bitmap.Width + "x" + bitmap.Height + "]";
-            if (drawable != null)
-                return "[drawable " + drawable.Name + "]";
-            if (resource != 0)
-                return "[drawable " + ResourceMap.Name(resource) + "]";
+            if (drawable != null || resource != 0)
+                return "[drawable " + (drawable?.Name ?? ResourceMap.Name(resource)) + "]";
             return "[empty]";
-        }
-    }
-
-    public class ImageButton : ImageView
-    {
-        public ImageButton(Context context) : base(context)
-        {
-        }
-
-        public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
         }
     }
 
     public class ProgressBar : View
     {
-        public ProgressBar(Context context) : base(context)
-        {
-        }
-
-        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public int Max { get; set; } = 100;
 
         public int Progress { get; set; }
 
-        internal override string Describe()
-        {
-            return Progress + "/" + Max;
-        }
+        internal override string Describe() => Progress + "/" + Max;
     }
 
     public class FrameLayout : ViewGroup
     {
-        public FrameLayout(Context context) : base(context)
-        {
-        }
+        public FrameLayout(Context context) : base(context) { }
 
-        public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ScrollView : FrameLayout
     {
-        public ScrollView(Context context) : base(context)
-        {
-        }
-
-        public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class RelativeLayout : ViewGroup
     {
-        public RelativeLayout(Context context) : base(context)
-        {
-        }
-
-        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class LinearLayout : ViewGroup
     {
-        public LinearLayout(Context context) : base(context)
-        {
-        }
-
-        public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public new class LayoutParams : ViewGroup.MarginLayoutParams
         {
-            public LayoutParams(int width, int height) : base(width, height)
-            {
-            }
+            public LayoutParams(int width, int height) : base(width, height) { }
         }
     }
 
     public interface IListAdapter
     {
         int Count { get; }
-        Java.Lang.Object GetItem(int position);
-        long GetItemId(int position);
         View GetView(int position, View convertView, ViewGroup parent);
     }
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter
     {
-        internal readonly List<ListView> Observers = new List<ListView>();
+        internal readonly List<ListView> Observers = new();
 
         public abstract int Count { get; }
 
@@ -253,40 +151,21 @@ namespace Android.Widget
 
         public abstract View GetView(int position, View convertView, ViewGroup parent);
 
-        public void NotifyDataSetChanged()
-        {
-            Device.OnUi(() =>
-            {
-                foreach (var list in Observers.ToList())
-                    list.RequestLayout();
-            });
-        }
+        public void NotifyDataSetChanged() => Device.OnUi(() => Observers.ToList().ForEach(l => l.RequestLayout()));
     }
 
     public class AdapterView : ViewGroup
     {
-        public AdapterView(Context context) : base(context)
-        {
-        }
-
-        public AdapterView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public class ItemClickEventArgs : EventArgs
         {
-            public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
+            internal ItemClickEventArgs(int position)
             {
-                Parent = parent;
-                View = view;
                 Position = position;
-                Id = id;
             }
 
-            public AdapterView Parent { get; private set; }
-            public View View { get; private set; }
-            public int Position { get; private set; }
-            public long Id { get; private set; }
+            public int Position { get; }
         }
     }
 
@@ -295,34 +174,24 @@ namespace Android.Widget
         IListAdapter adapter;
         bool layoutPending;
 
-        public ListView(Context context) : base(context)
-        {
-        }
-
-        public ListView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
 
         public IListAdapter Adapter
         {
-            get { return adapter; }
+            get => adapter;
             set
             {
-                var old = adapter as BaseAdapter;
-                if (old != null)
-                    old.Observers.Remove(this);
+                (adapter as BaseAdapter)?.Observers.Remove(this);
                 adapter = value;
-                var now = adapter as BaseAdapter;
-                if (now != null)
-                    now.Observers.Add(this);
+                (adapter as BaseAdapter)?.Observers.Add(this);
                 RemoveAllViews();
                 RequestLayout();
             }
         }
 
-        /// <summary>The rows are made at the next layout pass (a UI post), as on Android.</summary>
+        // Rows are made at the next layout pass (a UI post); the row at a position comes back as convertView.
         internal void RequestLayout()
         {
             if (layoutPending)
@@ -331,48 +200,33 @@ namespace Android.Widget
             Device.Post(() =>
             {
                 layoutPending = false;
-                Rebind();
-            });
-        }
-
-        /// <summary>GetView for every row; the row already at a position is handed back as convertView.</summary>
-        internal void Rebind()
-        {
-            var old = Children.ToList();
-            RemoveAllViews();
-            if (adapter == null)
-                return;
-            int count = adapter.Count;
-            for (int i = 0; i < count; i++)
-            {
-                View row = adapter.GetView(i, i < old.Count ? old[i] : null, this);
-                if (row != null)
+                var old = Children.ToList();
+                RemoveAllViews();
+                int count = adapter == null ? 0 : adapter.Count;
+                for (int i = 0; i < count; i++)
                 {
-                    if (row.ParentGroup != null)
-                        row.ParentGroup.RemoveView(row);
-                    AddView(row);
+                    View row = adapter.GetView(i, i < old.Count ? old[i] : null, this);
+                    if (row != null)
+                    {
+                        row.ParentGroup?.RemoveView(row);
+                        AddView(row);
+                    }
                 }
-            }
+            });
         }
 
         internal void ClickRow(int position)
         {
-            if (adapter == null || position < 0 || position >= Children.Count)
+            if (position < 0 || position >= Children.Count)
                 throw new ArgumentException("no row " + position);
-            var handler = ItemClick;
-            if (handler != null)
-                handler(this, new ItemClickEventArgs(this, Children[position], position, adapter.GetItemId(position)));
+            ItemClick?.Invoke(this, new ItemClickEventArgs(position));
         }
 
-        internal override string Describe()
-        {
-            return Children.Count + " rows";
-        }
+        internal override string Describe() => Children.Count + " rows";
     }
 
     public enum ToastLength
     {
-        Short = 0,
         Long = 1,
     }
 
@@ -385,14 +239,8 @@ namespace Android.Widget
             this.text = text;
         }
 
-        public static Toast MakeText(Context context, string text, ToastLength duration)
-        {
-            return new Toast(text);
-        }
+        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
 
-        public void Show()
-        {
-            Device.OnUi(() => Device.Toasts.Add(text));
-        }
+        public void Show() => Device.OnUi(() => Device.Toasts.Add(text));
     }
 }

@@ -5,64 +5,23 @@ namespace Java.Lang
 {
     public class Object : IDisposable
     {
-        public Object()
-        {
-        }
+        public static implicit operator Object(string value) => value == null ? null : new Value(value);
 
-        public static implicit operator Object(string value)
-        {
-            return value == null ? null : new Value(value);
-        }
+        public void Dispose() { }
 
-        public virtual void Dispose()
-        {
-            Dispose(true);
-        }
-
-        protected virtual void Dispose(bool disposing)
-        {
-        }
-
-        /// <summary>A plain .NET value seen as a Java object (strings, boxed numbers in a Bundle).</summary>
+        // A .NET value (string, boxed number) seen as a Java object.
         internal sealed class Value : Object
         {
-            public readonly object Content;
+            readonly object content;
 
             public Value(object content)
             {
-                Content = content;
+                this.content = content;
             }
 
-            public override string ToString()
-            {
-                return Convert.ToString(Content, System.Globalization.CultureInfo.InvariantCulture);
-            }
-
-            public override bool Equals(object obj)
-            {
-                var other = obj as Value;
-                return other != null && Equals(other.Content, Content);
-            }
-
-            public override int GetHashCode()
-            {
-                return Content == null ? 0 : Content.GetHashCode();
-            }
+            public override string ToString() => Convert.ToString(content, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
-    public class Exception : System.Exception
-    {
-        public Exception()
-        {
-        }
-
-        public Exception(string message) : base(message)
-        {
-        }
-
-        public Exception(string message, System.Exception inner) : base(message, inner)
-        {
-        }
-    }
+    public class Exception : System.Exception { }
 }

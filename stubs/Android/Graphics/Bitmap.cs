@@ -1,5 +1,4 @@
 // Stand-in for Android.Graphics.Bitmap (Mono.Android): ARGB pixels in memory, saved as 24-bit BMP.
-using System;
 using System.IO;
 
 namespace Android.Graphics
@@ -8,129 +7,68 @@ namespace Android.Graphics
     {
         public enum Config
         {
-            Alpha8,
             Rgb565,
-            Argb4444,
             Argb8888
         }
 
         public enum CompressFormat
         {
-            Jpeg,
-            Png,
-            Webp
+            Jpeg
         }
 
-        /// <summary>
-        /// ARGB pixels, row by row from the top. Dispose leaves them (as Dispose of a Xamarin peer
-        /// leaves the Java bitmap that a view shows).
-        /// </summary>
         internal readonly int[] Pixels;
 
-        internal Bitmap(int width, int height, Config config)
+        internal Bitmap(int width, int height)
         {
-            if (width <= 0 || height <= 0)
-                throw new ArgumentException("width and height must be > 0");
             Width = width;
             Height = height;
-            BitmapConfig = config;
             Pixels = new int[width * height];
         }
 
-        public int Width { get; private set; }
+        public int Width { get; }
 
-        public int Height { get; private set; }
+        public int Height { get; }
 
-        public bool IsRecycled { get; private set; }
+        public int GetPixel(int x, int y) => Pixels[y * Width + x];
 
-        internal Config BitmapConfig { get; private set; }
+        public void SetPixel(int x, int y, int color) => Pixels[y * Width + x] = color;
 
-        public int GetPixel(int x, int y)
-        {
-            if (x < 0 || y < 0 || x >= Width || y >= Height)
-                throw new ArgumentException("x and y must be inside the bitmap");
-            return Pixels[y * Width + x];
-        }
+        public void Recycle() { }
 
-        public void SetPixel(int x, int y, int color)
-        {
-            if (x < 0 || y < 0 || x >= Width || y >= Height)
-                throw new ArgumentException("x and y must be inside the bitmap");
-            Pixels[y * Width + x] = color;
-        }
+        public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height);
 
-        public void Recycle()
-        {
-            IsRecycled = true;
-        }
-
-        public static Bitmap CreateBitmap(int width, int height, Config config)
-        {
-            return new Bitmap(width, height, config);
-        }
-
-        /// <summary>
-        /// The region (x, y, width, height) of source turned by the matrix; only rotations by
-        /// multiples of 90 degrees are applied. The whole source with no rotation is the source.
-        /// </summary>
+        // Only rotations by multiples of 90 degrees are applied; the whole source unturned is the source itself.
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
-            if (x < 0 || y < 0 || width <= 0 || height <= 0 || x + width > source.Width || y + height > source.Height)
-                throw new ArgumentException("the region must be inside the source bitmap");
             int turns = m == null ? 0 : m.QuarterTurns;
             if (turns == 0 && x == 0 && y == 0 && width == source.Width && height == source.Height)
                 return source;
-
-            bool swap = turns % 2 == 1;
-            var result = new Bitmap(swap ? height : width, swap ? width : height, source.BitmapConfig);
+            var result = turns % 2 == 1 ? new Bitmap(height, width) : new Bitmap(width, height);
             for (int sy = 0; sy < height; sy++)
-            {
                 for (int sx = 0; sx < width; sx++)
                 {
-                    int dx, dy;
-                    switch (turns)
-                    {
-                        case 1: dx = height - 1 - sy; dy = sx; break;
-                        case 2: dx = width - 1 - sx; dy = height - 1 - sy; break;
-                        case 3: dx = sy; dy = width - 1 - sx; break;
-                        default: dx = sx; dy = sy; break;
-                    }
+                    int dx = turns == 1 ? height - 1 - sy : turns == 2 ? width - 1 - sx : turns == 3 ? sy : sx;
+                    int dy = turns == 1 ? sx : turns == 2 ? height - 1 - sy : turns == 3 ? width - 1 - sx : sy;
                     result.Pixels[dy * result.Width + dx] = source.Pixels[(y + sy) * source.Width + x + sx];
                 }
-            }
             return result;
         }
 
-        /// <summary>
-        /// Nearest-neighbour scaling; the same size gives the source itself.
-        /// </summary>
+        // Nearest-neighbour; the same size gives the source itself.
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
         {
             if (dstWidth == src.Width && dstHeight == src.Height)
                 return src;
-            var result = new Bitmap(dstWidth, dstHeight, src.BitmapConfig);
+            var result = new Bitmap(dstWidth, dstHeight);
             for (int y = 0; y < dstHeight; y++)
-            {
-                int sy = (int)((long)y * src.Height / dstHeight);
                 for (int x = 0; x < dstWidth; x++)
-                {
-                    int sx = (int)((long)x * src.Width / dstWidth);
-                    result.Pixels[y * dstWidth + x] = src.Pixels[sy * src.Width + sx];
-                }
-            }
+                    result.Pixels[y * dstWidth + x] = src.Pixels[(int)((long)y * src.Height / dstHeight) * src.Width + (int)((long)x * src.Width / dstWidth)];
             return result;
         }
 
-        /// <summary>
-        /// Writes a 24-bit BMP whatever format is asked (there is no JPEG/PNG codec here). The
-        /// stream is flushed, not closed.
-        /// </summary>
+        // A 24-bit BMP whatever format is asked; the stream is flushed, not closed.
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {
-            if (stream == null)
-                throw new ArgumentNullException(nameof(stream));
-            if (IsRecycled)
-                throw new InvalidOperationException("Can't compress a recycled bitmap");
             BmpCodec.Write(this, stream);
             stream.Flush();
             return true;

@@ -11,39 +11,23 @@ namespace Android.Graphics
             public int InSampleSize { get; set; }
         }
 
-        public static Bitmap DecodeFile(string pathName)
-        {
-            return DecodeFile(pathName, null);
-        }
-
         public static Bitmap DecodeFile(string pathName, Options opts)
         {
-            byte[] data;
             try
             {
-                data = File.ReadAllBytes(pathName);
+                return BmpCodec.Read(File.ReadAllBytes(pathName), opts == null ? 1 : opts.InSampleSize);
             }
             catch (Exception)
             {
                 return null;
             }
-            return BmpCodec.Read(data, opts == null ? 1 : opts.InSampleSize);
         }
 
         public static Bitmap DecodeStream(Stream stream)
         {
-            if (stream == null)
-                return null;
-            try
-            {
-                var buffer = new MemoryStream();
-                stream.CopyTo(buffer);
-                return BmpCodec.Read(buffer.ToArray(), 1);
-            }
-            catch (IOException)
-            {
-                return null;
-            }
+            var buffer = new MemoryStream();
+            stream.CopyTo(buffer);
+            return BmpCodec.Read(buffer.ToArray(), 1);
         }
     }
 }

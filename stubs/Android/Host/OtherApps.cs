@@ -1,7 +1,7 @@
 // Stand-in for the other apps on the phone (Facebook, camera, gallery) and for OneSignal's delivery of an opened notification.
 using System;
-using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
@@ -11,11 +11,8 @@ using Newtonsoft.Json.Linq;
 
 namespace AndroidStandIn
 {
-    /// <summary>
-    /// Device settings: ZENBEDEX_FACEBOOK_TOKEN (the token the Facebook app returns; none: the
-    /// sign-in is cancelled), ZENBEDEX_PICTURE (the picture the camera and the gallery answer
-    /// with; none: a generated 64x48 picture).
-    /// </summary>
+    // Device settings: ZENBEDEX_FACEBOOK_TOKEN (the token the Facebook app returns; none: the sign-in is cancelled),
+    // ZENBEDEX_PICTURE (the picture the camera and the gallery answer with; none: a generated 64x48 picture).
     public static class OtherApps
     {
         public static void Register()
@@ -26,23 +23,12 @@ namespace AndroidStandIn
             Device.RegisterApp(Intent.ActionPick, Gallery);
         }
 
-        /// <summary>
-        /// Opens a notification whose additionalData is this JSON object, through the handler
-        /// the app gave OneSignal; with no handler, nothing happens.
-        /// </summary>
+        // Opens a notification whose additionalData is this JSON object.
         public static void OpenNotification(string json)
         {
-            var data = new Dictionary<string, object>();
             var jo = string.IsNullOrWhiteSpace(json) ? new JObject() : JObject.Parse(json);
-            foreach (var p in jo.Properties())
-            {
-                var value = p.Value as JValue;
-                data[p.Name] = value != null ? value.Value : p.Value.ToString(Newtonsoft.Json.Formatting.None);
-            }
-            var handler = Com.OneSignal.OneSignal.Current.NotificationOpened;
-            if (handler == null)
-                return;
-            handler(new OSNotificationOpenedResult
+            var data = jo.Properties().ToDictionary(p => p.Name, p => p.Value is JValue v ? v.Value : p.Value.ToString(Newtonsoft.Json.Formatting.None));
+            Com.OneSignal.OneSignal.Current.NotificationOpened?.Invoke(new OSNotificationOpenedResult
             {
                 notification = new OSNotification { payload = new OSNotificationPayload { additionalData = data } }
             });
@@ -53,38 +39,24 @@ namespace AndroidStandIn
             string token = Environment.GetEnvironmentVariable("ZENBEDEX_FACEBOOK_TOKEN");
             if (string.IsNullOrEmpty(token))
                 return Tuple.Create(Result.Canceled, (Intent)null);
-            var answer = new Intent();
-            answer.PutExtra("com.facebook.access_token", token);
-            answer.PutExtra("com.facebook.user_id", "fb-" + token);
-            return Tuple.Create(Result.Ok, answer);
+            return Tuple.Create(Result.Ok, new Intent().PutExtra(Xamarin.Facebook.CallbackManager.ExtraToken, token).PutExtra(Xamarin.Facebook.CallbackManager.ExtraUserId, "fb-" + token));
         }
 
-        /// <summary>
-        /// Writes the picture to the file behind the MediaStore.ExtraOutput URI.
-        /// </summary>
         static Tuple<Result, Intent> Camera(Intent request)
         {
-            var output = request.Extras == null ? null : request.Extras.Get(MediaStore.ExtraOutput) as Android.Net.Uri;
-            if (output == null)
+            if (!(request.Extras?.Get(MediaStore.ExtraOutput) is Android.Net.Uri output))
                 return Tuple.Create(Result.Canceled, (Intent)null);
             using (var stream = new ContentResolver().OpenOutputStream(output))
                 WritePicture(stream);
             return Tuple.Create(Result.Ok, (Intent)null);
         }
 
-        /// <summary>
-        /// Answers with the file:// URI of a copy of the picture in the data folder.
-        /// </summary>
         static Tuple<Result, Intent> Gallery(Intent request)
         {
-            string dir = System.IO.Path.Combine(Device.DataDir, "gallery");
-            Directory.CreateDirectory(dir);
-            var file = new Java.IO.File(System.IO.Path.Combine(dir, "picture_" + Guid.NewGuid().ToString("N") + ".bmp"));
+            var file = new Java.IO.File(Device.Folder("gallery"), "picture_" + Guid.NewGuid().ToString("N") + ".bmp");
             using (var stream = File.Create(file.AbsolutePath))
                 WritePicture(stream);
-            var answer = new Intent();
-            answer.SetData(Android.Net.Uri.FromFile(file));
-            return Tuple.Create(Result.Ok, answer);
+            return Tuple.Create(Result.Ok, new Intent().SetData(Android.Net.Uri.FromFile(file)));
         }
 
         static void WritePicture(Stream stream)

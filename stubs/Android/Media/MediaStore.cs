@@ -15,22 +15,11 @@ namespace Android.Provider
         {
             public static class Media
             {
-                public static Android.Net.Uri ExternalContentUri
-                {
-                    get { return Android.Net.Uri.Parse("content://media/external/images/media"); }
-                }
+                public static Android.Net.Uri ExternalContentUri => Android.Net.Uri.Parse("content://media/external/images/media");
 
-                /// <summary>
-                /// Saves the picture (BMP) in the device's media folder and returns its file:// URI.
-                /// </summary>
                 public static string InsertImage(ContentResolver cr, Bitmap source, string title, string description)
                 {
-                    if (source == null)
-                        return null;
-                    string dir = System.IO.Path.Combine(AndroidStandIn.Device.DataDir, "media");
-                    Directory.CreateDirectory(dir);
-                    string name = (string.IsNullOrEmpty(title) ? "image" : title) + "_" + Guid.NewGuid().ToString("N") + ".bmp";
-                    var file = new Java.IO.File(System.IO.Path.Combine(dir, name));
+                    var file = new Java.IO.File(AndroidStandIn.Device.Folder("media"), title + "_" + Guid.NewGuid().ToString("N") + ".bmp");
                     using (var stream = File.Create(file.AbsolutePath))
                         source.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
                     return Android.Net.Uri.FromFile(file).ToString();

@@ -6,8 +6,6 @@ namespace Android.Support.Multidex
 {
     public class MultiDexApplication : Android.App.Application
     {
-        public MultiDexApplication(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-        }
+        public MultiDexApplication(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 }

@@ -2,44 +2,29 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using AndroidStandIn;
 using Com.OneSignal.Abstractions;
 
 namespace Com.OneSignal
 {
     public class OneSignal
     {
-        static readonly OneSignal current = new OneSignal();
-
         internal Action<OSNotificationOpenedResult> NotificationOpened;
-        internal string AppId;
 
-        public static OneSignal Current
-        {
-            get { return current; }
-        }
+        public static OneSignal Current { get; } = new();
 
-        public Builder StartInit(string appId)
-        {
-            return new Builder(this, appId);
-        }
+        public Builder StartInit(string appId) => new Builder(this);
 
-        /// <summary>
-        /// Answers at once with this device's player id: a new Guid the first time, kept in
-        /// &lt;DataDir&gt;/onesignal-player.txt. There is no push token.
-        /// </summary>
+        // A Guid made once and kept in <DataDir>/onesignal-player.txt; no push token.
         public void IdsAvailable(Action<string, string> idsAvailable)
         {
-            string file = Path.Combine(AndroidStandIn.Device.DataDir, "onesignal-player.txt");
-            string playerId = null;
+            string file = Path.Combine(Device.DataDir, "onesignal-player.txt");
+            string playerId;
             lock (this)
             {
-                if (File.Exists(file))
-                    playerId = File.ReadAllText(file).Trim();
-                if (string.IsNullOrEmpty(playerId))
-                {
-                    playerId = Guid.NewGuid().ToString();
-                    File.WriteAllText(file, playerId);
-                }
+                playerId = File.Exists(file) ? File.ReadAllText(file).Trim() : "";
+                if (playerId == "")
+                    File.WriteAllText(file, playerId = Guid.NewGuid().ToString());
             }
             idsAvailable?.Invoke(playerId, null);
         }
@@ -47,26 +32,16 @@ namespace Com.OneSignal
         public class Builder
         {
             readonly OneSignal owner;
-            readonly string appId;
             Action<OSNotificationOpenedResult> opened;
 
-            internal Builder(OneSignal owner, string appId)
+            internal Builder(OneSignal owner)
             {
                 this.owner = owner;
-                this.appId = appId;
             }
 
-            public Builder HandleNotificationOpened(Action<OSNotificationOpenedResult> handler)
-            {
-                opened = handler;
-                return this;
-            }
+            public Builder HandleNotificationOpened(Action<OSNotificationOpenedResult> handler) => this.Also(() => opened = handler);
 
-            public void EndInit()
-            {
-                owner.AppId = appId;
-                owner.NotificationOpened = opened;
-            }
+            public void EndInit() => owner.NotificationOpened = opened;
         }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for PhotoView (Com.Github.Chrisbanes.Photoview): a zoomable ImageView; here a plain ImageView.
-using System;
 using Android.Content;
 using Android.Util;
 using Android.Widget;
@@ -8,12 +7,6 @@ namespace Com.Github.Chrisbanes.Photoview
 {
     public class PhotoView : ImageView
     {
-        public PhotoView(Context context) : base(context)
-        {
-        }
-
-        public PhotoView(Context context, IAttributeSet attr) : base(context, attr)
-        {
-        }
+        public PhotoView(Context context, IAttributeSet attr) : base(context, attr) { }
     }
 }

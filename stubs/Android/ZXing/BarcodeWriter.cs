@@ -1,5 +1,4 @@
 // Stand-in for ZXing.Net.Mobile's Android BarcodeWriter (ZXing.Mobile): ZXing.Net's encoder drawn into an Android Bitmap.
-using System;
 using Android.Graphics;
 using ZXing.Common;
 using ZXing.Rendering;
@@ -12,27 +11,20 @@ namespace ZXing.Mobile
         {
             Renderer = new BitmapRenderer();
         }
-    }
 
-    /// <summary>
-    /// One pixel per module of the BitMatrix: set modules black, the rest white.
-    /// </summary>
-    public class BitmapRenderer : IBarcodeRenderer<Bitmap>
-    {
-        public Bitmap Render(BitMatrix matrix, BarcodeFormat format, string content)
+        // One pixel per module.
+        sealed class BitmapRenderer : IBarcodeRenderer<Bitmap>
         {
-            return Render(matrix, format, content, null);
-        }
+            public Bitmap Render(BitMatrix matrix, BarcodeFormat format, string content) => Render(matrix, format, content, null);
 
-        public Bitmap Render(BitMatrix matrix, BarcodeFormat format, string content, EncodingOptions options)
-        {
-            int width = matrix.Width, height = matrix.Height;
-            var bitmap = Bitmap.CreateBitmap(width, height, Bitmap.Config.Argb8888);
-            int black = Color.Black.ToArgb(), white = Color.White.ToArgb();
-            for (int y = 0; y < height; y++)
-                for (int x = 0; x < width; x++)
-                    bitmap.Pixels[y * width + x] = matrix[x, y] ? black : white;
-            return bitmap;
+            public Bitmap Render(BitMatrix matrix, BarcodeFormat format, string content, EncodingOptions options)
+            {
+                var bitmap = Bitmap.CreateBitmap(matrix.Width, matrix.Height, Bitmap.Config.Argb8888);
+                for (int y = 0; y < matrix.Height; y++)
+                    for (int x = 0; x < matrix.Width; x++)
+                        bitmap.SetPixel(x, y, (matrix[x, y] ? Color.Black : Color.White).ToArgb());
+                return bitmap;
+            }
         }
     }
 }
