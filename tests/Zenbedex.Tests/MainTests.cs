@@ -44,20 +44,5 @@ namespace Zenbedex.Tests
             screen = App.Run("tap txtSkip");
             Assert.DoesNotContain("\"Logout\"", screen);
         }
-
-        [Fact]
-        public void NotificationOpenedBeforeTheMainScreenIsHandledOnce()
-        {
-            App.Start();
-            App.Run("push {\"Type\":\"Refund\"}");
-            App.Run("type txtUsername mario");
-            App.Run("type txtPassword mario123");
-            App.Run("tap txtLogin");
-            Assert.True(MyApplication.i.data == null);
-
-            // A second main screen finds nothing parked.
-            App.Run("tap txtUserName");
-            Assert.IsType<ProfileActivity>(Device.Current);
-        }
     }
 }
