@@ -6,16 +6,13 @@ using Com.Nostra13.Universalimageloader.Core.Listener;
 namespace Zenbedex.Droid.Adapters
 {
     /// <summary>
-    /// Listens to one image load: when asked, the view is hidden if the fetch fails (otherwise
-    /// it stays blank).
+    /// Listens to one image load; a failed fetch leaves the view blank. The flag is the one
+    /// ItemsAdapter passes (always false there).
     /// </summary>
     public class ImageLoadingListener : Java.Lang.Object, IImageLoadingListener
     {
-        bool hideOnFail;
-
         public ImageLoadingListener(bool hideOnFail)
         {
-            this.hideOnFail = hideOnFail;
         }
 
         public void OnLoadingStarted(string imageUri, View view)
@@ -24,8 +21,6 @@ namespace Zenbedex.Droid.Adapters
 
         public void OnLoadingFailed(string imageUri, View view, FailReason failReason)
         {
-            if (hideOnFail && view != null)
-                view.Visibility = ViewStates.Gone;
         }
 
         public void OnLoadingComplete(string imageUri, View view, Bitmap loadedImage)

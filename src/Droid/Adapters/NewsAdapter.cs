@@ -5,6 +5,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using Newtonsoft.Json;
+using Zenbedex.Droid.Holders;
 
 namespace Zenbedex.Droid.Adapters
 {
@@ -68,19 +69,6 @@ namespace Zenbedex.Droid.Adapters
             get
             {
                 return news.Count;
-            }
-        }
-
-        class NewsHolder : RecyclerView.ViewHolder
-        {
-            public TextView TxtTitle;
-            public TextView TxtDate;
-
-            public NewsHolder(View itemView, Action<int> listener) : base(itemView)
-            {
-                TxtTitle = itemView.FindViewById<TextView>(Resource.Id.txtNewsTitle);
-                TxtDate = itemView.FindViewById<TextView>(Resource.Id.txtNewsDate);
-                itemView.Click += (sender, e) => listener(base.Position);
             }
         }
     }

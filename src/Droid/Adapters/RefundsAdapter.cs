@@ -4,6 +4,7 @@ using System.Globalization;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
+using Zenbedex.Droid.Holders;
 
 namespace Zenbedex.Droid.Adapters
 {
@@ -50,28 +51,6 @@ namespace Zenbedex.Droid.Adapters
 				vh.txtRefundStore.Text = store.Description + " - " + store.City;
 			else
 				vh.txtRefundStore.Text = transaction.SiglaZenbedex;
-		}
-
-		class RefundHolder : RecyclerView.ViewHolder
-		{
-			public TextView txtRefundDescription;
-
-			public TextView txtRefundDate;
-
-			public TextView txtRefundAmount;
-
-			public TextView txtRefundState;
-
-			public TextView txtRefundStore;
-
-			public RefundHolder(View itemView) : base(itemView)
-			{
-				txtRefundDescription = itemView.FindViewById<TextView>(Resource.Id.txtRefundDescription);
-				txtRefundDate = itemView.FindViewById<TextView>(Resource.Id.txtRefundDate);
-				txtRefundAmount = itemView.FindViewById<TextView>(Resource.Id.txtRefundAmount);
-				txtRefundState = itemView.FindViewById<TextView>(Resource.Id.txtRefundState);
-				txtRefundStore = itemView.FindViewById<TextView>(Resource.Id.txtRefundStore);
-			}
 		}
 	}
 }

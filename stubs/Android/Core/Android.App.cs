@@ -50,8 +50,6 @@ namespace Android.App
         internal Menu OptionsMenu;
         internal Activity ResultTo;
         internal int RequestCode = -1;
-        internal Result ResultCode = Result.Canceled;
-        internal Intent ResultData;
         FragmentManager fragmentManager;
         string title;
 
@@ -127,14 +125,6 @@ namespace Android.App
         public void Finish() => Device.OnUi(() => Device.FinishActivity(this));
 
         public void StartActivityForResult(Intent intent, int requestCode) => Device.StartActivityFrom(this, intent, requestCode);
-
-        public void SetResult(Result resultCode) => SetResult(resultCode, null);
-
-        public void SetResult(Result resultCode, Intent data)
-        {
-            ResultCode = resultCode;
-            ResultData = data;
-        }
     }
 
     public class Fragment : Java.Lang.Object

@@ -180,8 +180,6 @@ namespace Android.Support.V7.Widget
 
             public int Position { get; internal set; }
 
-            public int AdapterPosition => Position;
-
             internal int ViewType;
         }
 
@@ -329,7 +327,6 @@ namespace Android.Support.V7.App
         internal readonly Context Context;
         internal string Title, Message;
         internal View View;
-        internal bool Cancelable = true;
         // The positive and the negative button (which -1, -2), then the list items (which 0, 1...).
         internal readonly string[] Buttons = new string[2];
         internal string[] Items = new string[0];
@@ -381,8 +378,6 @@ namespace Android.Support.V7.App
             public Builder SetMessage(string message) => this.Also(() => dialog.Message = message);
 
             public Builder SetView(View view) => this.Also(() => dialog.View = view);
-
-            public Builder SetCancelable(bool cancelable) => this.Also(() => dialog.Cancelable = cancelable);
 
             Builder Set(int index, string[] texts, EventHandler<DialogClickEventArgs> handler) => this.Also(() =>
             {

@@ -231,7 +231,7 @@ namespace AndroidStandIn
             {
                 var caller = activity.ResultTo;
                 if (caller != null && !caller.IsDestroyed)
-                    caller.CallActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
+                    caller.CallActivityResult(activity.RequestCode, Result.Canceled, null);
                 if (Current != null && !Current.Resumed)
                     Current.CallResume();
                 activity.CallDestroy();
@@ -321,10 +321,7 @@ namespace AndroidStandIn
                     return;
                 case "back":
                     if (Dialogs.Count > 0)
-                    {
-                        if (Dialogs.Last().Cancelable)
-                            Dialogs.Last().Cancel();
-                    }
+                        Dialogs.Last().Cancel();
                     else
                         (Current ?? throw new CommandException("no activity")).OnBackPressed();
                     return;

@@ -10,7 +10,6 @@ namespace Realms
     public sealed class PreserveAttribute : Attribute
     {
         public bool AllMembers;
-        public bool Conditional;
 
         public PreserveAttribute()
         {

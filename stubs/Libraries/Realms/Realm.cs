@@ -27,14 +27,6 @@ namespace Realms
             return new Realm(config, RealmStore.For(config.DatabasePath, config.SchemaVersion));
         }
 
-        /// <summary>
-        /// Forgets the objects of that file and deletes it.
-        /// </summary>
-        public static void DeleteRealm(RealmConfiguration config)
-        {
-            RealmStore.Delete(config.DatabasePath);
-        }
-
         public bool IsInTransaction
         {
             get { return store.InWriteOnThisThread; }

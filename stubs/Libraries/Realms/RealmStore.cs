@@ -53,19 +53,6 @@ namespace Realms
             }
         }
 
-        /// <summary>
-        /// Forgets the store of that file and deletes the file.
-        /// </summary>
-        internal static void Delete(string fullPath)
-        {
-            lock (stores)
-            {
-                stores.Remove(fullPath);
-                if (File.Exists(fullPath))
-                    File.Delete(fullPath);
-            }
-        }
-
         void Load()
         {
             if (!File.Exists(Path))
