@@ -148,6 +148,7 @@ namespace Zenbedex.Droid
 					SupportActionBar.Title = "Carta: " + user.Card.CardId;
 
 					relativeCard.Visibility = ViewStates.Visible;
+					llMessage.Visibility = ViewStates.Gone;
 
 					RelativeLayout rl = FindViewById<RelativeLayout>(Resource.Id.rl_card_activity);
 					rl.Invalidate();

@@ -13,7 +13,7 @@ using Android.Widget;
 namespace Zenbedex.Droid
 {
     /// <summary>
-    /// One store (extra "IdStore"): contacts, description, opening hours, image link, its rate and
+    /// One store (extra "IdStore"): contacts, description, opening hours, image, its rate and
     /// the user's own rate, and a vote from 1 to 5.
     /// </summary>
     [Activity(Label = "Negozio", Theme = "@style/SecondaryTheme", ScreenOrientation = ScreenOrientation.Portrait)]
@@ -70,7 +70,7 @@ namespace Zenbedex.Droid
             FindViewById<TextView>(Resource.Id.txtDetailPhone).Text = "Telefono: " + store.Telephone;
             FindViewById<TextView>(Resource.Id.txtDetailEmail).Text = "E-mail: " + store.Email;
             FindViewById<TextView>(Resource.Id.txtDetailDescription).Text = store.Details?.HomeDescription;
-            FindViewById<TextView>(Resource.Id.txtDetailImage).Text = store.GetImage();
+            MyApplication.i.imageLoader.DisplayImage(store.GetImage(), FindViewById<ImageView>(Resource.Id.imgDetailImage));
 
             var llHours = FindViewById<LinearLayout>(Resource.Id.llHours);
             llHours.RemoveAllViews();

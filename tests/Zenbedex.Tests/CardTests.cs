@@ -71,6 +71,7 @@ namespace Zenbedex.Tests
             Assert.Contains("Nuova card associata: 2000000000024", screen);
             Assert.Contains("Carta: 2000000000024", screen);
             Assert.Contains("imgCard ImageView [drawable cardpremier]", screen);
+            Assert.DoesNotContain("Nessuna carta associata", screen);
         }
 
         [Fact]

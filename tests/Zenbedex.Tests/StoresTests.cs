@@ -33,7 +33,8 @@ namespace Zenbedex.Tests
             Assert.Contains("Zenbedex Torino Snc", screen);
             Assert.Contains("Lunedì: 09:00-12:30 / 15:00-19:00", screen);
             Assert.Contains("Sabato: 09:00-12:30 / Chiuso", screen);
-            Assert.Contains("https://www.torino.shop.example/images/home/torino-san-salvario.jpg", screen);
+            // The picture comes from the shop's site, out of reach here, so the view stays blank.
+            Assert.Contains("imgDetailImage ImageView [empty]", screen);
         }
 
         [Fact]
