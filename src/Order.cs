@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace Zenbedex
 {
@@ -13,7 +12,6 @@ namespace Zenbedex
         public int IdProdotto { get; set; }
         public string Title { get; set; }
         public double Price { get; set; }
-        public int IdZenbedex { get; set; }
         public string StoreName { get; set; }
         public bool RitirabilePressoZenbedex { get; set; }
         public bool SpedizioneInItalia { get; set; }
@@ -25,11 +23,6 @@ namespace Zenbedex
     public class Order
     {
         public string CodOrdine { get; set; }
-        public double Total { get; set; }
-        public bool Ritiro { get; set; }
-        public bool Spedizione { get; set; }
-        public List<OrderDetail> Items { get; set; }
-        public DateTime Date { get; set; }
     }
 
     /// <summary>
@@ -45,7 +38,8 @@ namespace Zenbedex
     public class OrderModel
     {
         /// <summary>
-        /// Adds the item to the cart on the server and, when accepted, to the app's ShoppingCart.
+        /// Adds the item to the cart on the server and, when accepted, to the app's ShoppingCart,
+        /// unless the cart already holds that product.
         /// </summary>
         public static bool initOrder(Item item, Action<string> showError)
         {
@@ -61,7 +55,8 @@ namespace Zenbedex
                 {
                     if (res.Ok)
                     {
-                        ZenbedexAppCenter.Instance.ShoppingCart.Add(res.Data);
+                        if (!ZenbedexAppCenter.Instance.ShoppingCart.Exists(d => d.IdProdotto == res.Data.IdProdotto))
+                            ZenbedexAppCenter.Instance.ShoppingCart.Add(res.Data);
                         return true;
                     }
                     else

@@ -62,7 +62,7 @@ namespace Zenbedex.Droid
         void Confirm()
         {
             string card = (txtCardNumber.Text ?? "").Trim();
-            string fiscalCode = (txtFiscalCode.Text ?? "").Trim().ToUpperInvariant();
+            string fiscalCode = txtFiscalCode.Text ?? "";
             // 1 is the "Now" card, 2 the "Premier" card; 0 means no type chosen.
             int type = chkNow.Checked ? 1 : (chkPremier.Checked ? 2 : 0);
 

@@ -146,12 +146,11 @@ namespace Zenbedex.Droid
 		}
 
 		/// <summary>
-		/// The device is removed while the session still stands, then the session ends and the
+		/// The device is removed while the session still stands, then the session ends and every
 		/// stored user is deleted; the menu is rebuilt for a guest.
 		/// </summary>
 		void Logout()
 		{
-			var user = RealmUserModel.GetUser();
 			ThreadPool.QueueUserWorkItem(o =>
 			{
 				if (ZenbedexAppCenter.Instance.PlayerId != null)
@@ -159,8 +158,7 @@ namespace Zenbedex.Droid
 				UserModel.Logout(ShowError);
 				RunOnUiThread(() =>
 				{
-					if (user != null)
-						RealmUserModel.DeleteUser(user.Id);
+					RealmUserModel.DeleteAllUser();
 					BuildMenu();
 					ShowFragment("Prodotti");
 				});

@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 namespace Zenbedex.Droid
 {
     /// <summary>
-    /// One news item, given as JSON in the extra "News": title, date, text, image link, and a
+    /// One news item, given as JSON in the extra "News": title, date, text, image, and a
     /// share action with the news' page.
     /// </summary>
     [Activity(Label = "News", Theme = "@style/SecondaryTheme", ScreenOrientation = ScreenOrientation.Portrait)]
@@ -40,11 +40,11 @@ namespace Zenbedex.Droid
             FindViewById<TextView>(Resource.Id.txtNewsTitle).Text = news.Title;
             FindViewById<TextView>(Resource.Id.txtNewsDate).Text = news.InsertDate.ToString("dd/MM/yyyy");
             FindViewById<TextView>(Resource.Id.txtNewsText).Text = Html.FromHtml(news.Text ?? string.Empty).ToString();
-            var txtImage = FindViewById<TextView>(Resource.Id.txtNewsImage);
+            var imgImage = FindViewById<ImageView>(Resource.Id.imgNewsImage);
             if (string.IsNullOrEmpty(news.Image))
-                txtImage.Visibility = ViewStates.Gone;
+                imgImage.Visibility = ViewStates.Gone;
             else
-                txtImage.Text = news.GetImageUrl();
+                MyApplication.i.imageLoader.DisplayImage(news.GetImageUrl(), imgImage);
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)

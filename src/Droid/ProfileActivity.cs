@@ -22,8 +22,7 @@ namespace Zenbedex.Droid
     [Activity(Label = "Profilo", Theme = "@style/ProfileTheme", ScreenOrientation = ScreenOrientation.Portrait)]
     public class ProfileActivity : AppCompatActivity
     {
-        EditText txtName, txtLastName, txtPhone, txtAddress, txtCity, txtOldPassword, txtNewPassword, txtRepeatPassword;
-        TextView txtAvatarUrl;
+        EditText txtName, txtLastName, txtPhone, txtAddress, txtCity, txtOldPassword, txtNewPassword;
         ImageView imgAvatar;
         Java.IO.File file;
         string username;
@@ -51,8 +50,6 @@ namespace Zenbedex.Droid
             txtCity = FindViewById<EditText>(Resource.Id.txtCity);
             txtOldPassword = FindViewById<EditText>(Resource.Id.txtOldPassword);
             txtNewPassword = FindViewById<EditText>(Resource.Id.txtNewPassword);
-            txtRepeatPassword = FindViewById<EditText>(Resource.Id.txtRepeatPassword);
-            txtAvatarUrl = FindViewById<TextView>(Resource.Id.txtAvatarUrl);
             imgAvatar = FindViewById<ImageView>(Resource.Id.imgAvatar);
 
             // The session's user has the server's fields; the stored one is the fallback.
@@ -90,27 +87,14 @@ namespace Zenbedex.Droid
             if (string.IsNullOrEmpty(username))
                 return;
             var url = string.Format(ConfigurationHelper.HandlerMyImage, Uri.EscapeDataString(username));
-            txtAvatarUrl.Text = url;
             MyApplication.i.imageLoader.DisplayImage(url, imgAvatar);
         }
 
         void SaveProfile()
         {
-            var logged = ZenbedexAppCenter.Instance.UserLogged;
-            if (logged == null)
-            {
-                ShowMessage("Effettua di nuovo il login");
-                return;
-            }
-            if (string.IsNullOrWhiteSpace(txtName.Text))
-            {
-                ShowMessage("Il nome è obbligatorio");
-                return;
-            }
-
             var user = new User();
-            user.Copy(logged);
-            user.Name = txtName.Text.Trim();
+            user.Copy(ZenbedexAppCenter.Instance.UserLogged);
+            user.Name = txtName.Text;
             user.LastName = txtLastName.Text;
             user.Phone = txtPhone.Text;
             user.Address = txtAddress.Text;
@@ -144,14 +128,9 @@ namespace Zenbedex.Droid
         {
             var oldPsw = txtOldPassword.Text;
             var newPsw = txtNewPassword.Text;
-            if (string.IsNullOrEmpty(oldPsw) || string.IsNullOrEmpty(newPsw) || string.IsNullOrEmpty(txtRepeatPassword.Text))
+            if (string.IsNullOrEmpty(oldPsw) || string.IsNullOrEmpty(newPsw))
             {
                 ShowMessage("Completare tutti i campi");
-                return;
-            }
-            if (newPsw != txtRepeatPassword.Text)
-            {
-                ShowMessage("Le password non coincidono");
                 return;
             }
 
@@ -170,7 +149,6 @@ namespace Zenbedex.Droid
                         }
                         txtOldPassword.Text = string.Empty;
                         txtNewPassword.Text = string.Empty;
-                        txtRepeatPassword.Text = string.Empty;
                         ShowMessage("Password aggiornata");
                     });
                 }
@@ -197,14 +175,14 @@ namespace Zenbedex.Droid
                 ShowMessage("Immagine non disponibile");
                 return;
             }
-            var path = Android.Net.Uri.Parse(uri).Path;
+            var picture = Android.Net.Uri.Parse(uri);
             var name = username;
             ThreadPool.QueueUserWorkItem(o =>
             {
                 string result = null;
                 try
                 {
-                    result = Mecratino.Uploader.UploadImage(path, name);
+                    result = Mecratino.Uploader.UploadImage(PictureFile(picture), name);
                 }
                 catch (Exception e)
                 {
@@ -221,6 +199,21 @@ namespace Zenbedex.Droid
                     ShowMessage("Foto aggiornata");
                 });
             });
+        }
+
+        /// <summary>
+        /// The file to upload: a file:// URI (the camera's own file) as it is; a content:// URI
+        /// (the gallery, the media store) is copied into a file of the app's cache folder.
+        /// </summary>
+        string PictureFile(Android.Net.Uri uri)
+        {
+            if (uri.Scheme == "file")
+                return uri.Path;
+            var file = new Java.IO.File(CacheDir, "avatar_" + Guid.NewGuid().ToString("N"));
+            using (var input = ContentResolver.OpenInputStream(uri))
+            using (var output = System.IO.File.Create(file.AbsolutePath))
+                input.CopyTo(output);
+            return file.AbsolutePath;
         }
 
         void ShowMessage(string message)

@@ -15,7 +15,7 @@ namespace Zenbedex.Droid
 	[Activity(Label = "Registrati", Theme = "@style/SecondaryTheme", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class SignUpActivity : AppCompatActivity
 	{
-		EditText txtName, txtLastName, txtUsername, txtPassword, txtConfirmPassword;
+		EditText txtName, txtLastName, txtUsername, txtPassword;
 
 		protected override void OnCreate(Bundle savedInstanceState)
 		{
@@ -31,18 +31,12 @@ namespace Zenbedex.Droid
 			txtLastName = FindViewById<EditText>(Resource.Id.txtLastName);
 			txtUsername = FindViewById<EditText>(Resource.Id.txtUsername);
 			txtPassword = FindViewById<EditText>(Resource.Id.txtPassword);
-			txtConfirmPassword = FindViewById<EditText>(Resource.Id.txtConfirmPassword);
 
 			FindViewById<Button>(Resource.Id.btnSignUp).Click += delegate
 			{
 				if (string.IsNullOrEmpty(txtName.Text) || string.IsNullOrEmpty(txtLastName.Text) || string.IsNullOrEmpty(txtUsername.Text) || string.IsNullOrEmpty(txtPassword.Text))
 				{
 					ShowError("Completare tutti i campi");
-					return;
-				}
-				if (txtPassword.Text != txtConfirmPassword.Text)
-				{
-					ShowError("Le password non coincidono");
 					return;
 				}
 

@@ -47,7 +47,6 @@ namespace ShopServer
                 var user = s["Users"].FirstOrDefault(x => !string.IsNullOrEmpty(S(b, "Token")) && S(x, "FacebookToken") == S(b, "Token"));
                 return user == null ? Refuse("Nessun utente associato a questo account Facebook") : OpenSession(c, s, user);
             });
-            on("GET", "api/AccountHelper/facebook", false, (c, b, u) => Reply(true));
             on("GET", "api/AccountHelper/Logout", false, (c, b, u) =>
             {
                 string token = c.Request.Cookies[Cookie];
@@ -103,13 +102,22 @@ namespace ShopServer
             {
                 string code = (S(b, "TaxCode") ?? "").Trim().ToUpperInvariant();
                 if (!Regex.IsMatch(code, "^[A-Z0-9]{16}$"))
-                    return Refuse("Codice fiscale non valido");
+                    return Answer(false, "Codice fiscale non valido", 400, false);
                 u["FiscalCode"] = code;
                 return Reply(true);
             });
-            // Push devices: nothing the app reads depends on them.
-            on("POST", "api/AccountHelper/AddDevice", true, (c, b, u) => Reply(s.UserJson(u)));
-            on("POST", "api/AccountHelper/RemoveDevice", true, (c, b, u) => Reply(s.UserJson(u)));
+            // Push devices: the session user's OneSignal player ids.
+            foreach (bool add in new[] { true, false })
+                on("POST", add ? "api/AccountHelper/AddDevice" : "api/AccountHelper/RemoveDevice", true, (c, b, u) =>
+                {
+                    if (!s.Devices.TryGetValue(I(u, "Id"), out HashSet<string> ids))
+                        s.Devices[I(u, "Id")] = ids = new HashSet<string>();
+                    if (add)
+                        ids.Add(S(b, "PlayerId"));
+                    else
+                        ids.Remove(S(b, "PlayerId"));
+                    return Reply(s.UserJson(u));
+                });
             on("POST", "Handler/UploadAvatar.ashx", true, (c, b, u) =>
             {
                 var file = c.Request.Form.Files[0];
@@ -212,7 +220,7 @@ namespace ShopServer
                 var card = s.Card(Route(c, "card"));
                 int? owner = (int?)card?["UserId"];
                 if (card == null || I(card, "Type") != QInt(c, "type") || !Eq(S(card, "FiscalCode"), Route(c, "fiscalCode")) || owner.HasValue && owner != id)
-                    return Refuse("Carta non valida: controlla numero, tipo e codice fiscale");
+                    return Answer(false, "Carta non valida: controlla numero, tipo e codice fiscale", 400, false);
                 foreach (var other in s["Cards"].Where(x => (int?)x["UserId"] == id))
                     other["UserId"] = null;
                 card["UserId"] = id;

@@ -1,4 +1,4 @@
-// Stand-in for the shop server's database and live state: the seed data of data.json plus sessions, carts, orders and avatars, in memory.
+// Stand-in for the shop server's database and live state: the seed data of data.json plus sessions, push devices, carts, orders and avatars, in memory.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,6 +26,7 @@ namespace ShopServer
         public readonly Dictionary<string, int> Sessions = new Dictionary<string, int>();
         public readonly Dictionary<int, (byte[], string)> Avatars = new Dictionary<int, (byte[], string)>();
         public readonly List<Order> Orders = new List<Order>();
+        public readonly Dictionary<int, HashSet<string>> Devices = new Dictionary<int, HashSet<string>>();
         public int NextOrder = 1;
 
         public ShopState(string dataFile)

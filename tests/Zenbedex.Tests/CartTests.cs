@@ -19,14 +19,16 @@ namespace Zenbedex.Tests
         {
             App.Login("mario", "mario123");
             Add("Giacca di jeans", "btnCart_continue");
+            // The same item bought again stays one line of its order.
+            Add("Giacca di jeans", "btnCart_continue");
             var screen = Add("Cappotto di lana", "btnCart_cart");
             Assert.IsType<CartActivity>(Device.Current);
             Assert.Contains("recyclerProductsOutlet RecyclerView 2 rows", screen);
+            Assert.Contains("Totale: €25.00", screen);
 
             App.Run("tap recyclerProductsOutlet:0:chkRitiro");
             screen = App.Run("tap recyclerProductsOutlet:0:txtPrenotazione");
             var order = ZenbedexAppCenter.Instance.LastOrder;
-            Assert.True(order.Ritiro);
             Assert.Contains("Ordine " + order.CodOrdine + " prenotato", screen);
             Assert.Contains("recyclerProductsOutlet RecyclerView 1 rows", screen);
             Assert.DoesNotContain("Ordine " + order.CodOrdine + " -", screen);

@@ -32,17 +32,23 @@ namespace Zenbedex.Tests
         }
 
         [Fact]
-        public void LogoutLeavesTheGuestMenuForThisAndTheNextStart()
+        public void LogoutEndsTheSessionAndLeavesNoStoredUser()
         {
-            App.Login("mario", "mario123");
+            // lucia signed in at an earlier start, so two users are stored when mario logs out.
+            App.Login("lucia", "lucia123");
+            Device.Start(typeof(MainActivity).Assembly);
+            App.Run("type txtUsername mario");
+            App.Run("type txtPassword mario123");
+            App.Run("tap txtLogin");
             var screen = App.Run("row listMenu 10");
             Assert.Contains("Login/Registrati", screen);
-            Assert.Null(RealmUserModel.GetUser(true));
-            Assert.Null(ZenbedexAppCenter.Instance.UserLogged);
+            Assert.Contains("txtUserName TextView \"Ospite\"", screen);
+            string refusal = null;
+            Assert.Null(TransactionModel.Get(m => refusal = m));
+            Assert.StartsWith("Sessione scaduta", refusal);
 
             Device.Start(typeof(MainActivity).Assembly);
-            screen = App.Run("tap txtSkip");
-            Assert.DoesNotContain("\"Logout\"", screen);
+            Assert.True(string.IsNullOrEmpty(((Android.Widget.EditText)Device.Find("txtUsername")).Text));
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using Android.Content;
 using AndroidStandIn;
 using Newtonsoft.Json.Linq;
@@ -12,13 +10,9 @@ namespace Zenbedex.Tests
     [Collection("app")]
     public class NewsTests
     {
-        static List<JToken> ServerNews(int page)
+        static JToken SeedNews(int id)
         {
-            using (var http = new HttpClient())
-            {
-                var url = Environment.GetEnvironmentVariable("ZENBEDEX_BASE_URL") + "api/news?page=" + page + "&offset=10&national=false&idStore=-1";
-                return JObject.Parse(http.GetStringAsync(url).Result)["Data"].ToList();
-            }
+            return RefundsTests.Data()["News"].First(n => (int)n["IdNews"] == id);
         }
 
         static string OpenNews()
@@ -27,9 +21,9 @@ namespace Zenbedex.Tests
             return App.Run("row listMenu 5");
         }
 
-        static string Share(int row)
+        static string Share(string screen, string title)
         {
-            App.Run("row recyclerNews " + row);
+            App.Run("row recyclerNews " + ProductsTests.RowOf(screen, title));
             App.Run("menu news_action_share");
             var sent = Device.SentIntents.Last();
             App.Run("back");
@@ -38,35 +32,34 @@ namespace Zenbedex.Tests
         }
 
         [Fact]
-        public void ListShowsServerNewsAndPagesOn()
+        public void ListShowsTheNewsNewestFirstAndPagesOn()
         {
             var screen = OpenNews();
-            var first = ServerNews(0);
-            var second = ServerNews(1);
-            Assert.Equal(10, first.Count);
-            Assert.NotEmpty(second);
-            foreach (var n in first.Concat(second))
+            // 13 news, 10 a page: the oldest ones come with the second page.
+            foreach (var n in RefundsTests.Data()["News"])
                 Assert.Contains("txtNewsTitle TextView \"" + n["Title"] + "\" / txtNewsDate TextView \"" + ((DateTime)n["InsertDate"]).ToString("dd/MM/yyyy") + "\"", screen);
+            Assert.Equal(0, ProductsTests.RowOf(screen, (string)SeedNews(13)["Title"]));
+            Assert.Equal(12, ProductsTests.RowOf(screen, (string)SeedNews(1)["Title"]));
         }
 
         [Fact]
         public void ItemOpensWithItsText()
         {
-            OpenNews();
-            var news = ServerNews(1)[0];
-            var screen = App.Run("row recyclerNews 10");
+            var screen = OpenNews();
+            var news = SeedNews(1);
+            screen = App.Run("row recyclerNews " + ProductsTests.RowOf(screen, (string)news["Title"]));
             Assert.Contains("== NewsDetailActivity", screen);
             Assert.Contains("txtNewsTitle TextView \"" + news["Title"] + "\"", screen);
             Assert.Contains("txtNewsText TextView \"" + news["Text"] + "\"", screen);
+            Assert.Contains("imgNewsImage ImageView", screen);
         }
 
         [Fact]
         public void SharingSendsTheNewsLink()
         {
-            OpenNews();
-            var all = ServerNews(0).Concat(ServerNews(1)).Select(n => (int)n["IdNews"]).ToList();
-            Assert.Equal("https://www.shopsite.example/news-nazionali/vendere-e-facile/10", Share(all.IndexOf(10)));
-            Assert.Equal("https://Milano.shopsite.example/news_locale.aspx?idnews=13", Share(all.IndexOf(13)));
+            var screen = OpenNews();
+            Assert.Equal("https://www.shopsite.example/news-nazionali/vendere-e-facile/10", Share(screen, (string)SeedNews(10)["Title"]));
+            Assert.Equal("https://Milano.shopsite.example/news_locale.aspx?idnews=13", Share(screen, (string)SeedNews(13)["Title"]));
         }
 
         [Fact]

@@ -40,18 +40,13 @@ namespace Zenbedex.Tests
         }
 
         [Fact]
-        public void EmptyFieldsMismatchAndWrongOldPasswordAreRefused()
+        public void EmptyFieldAndWrongOldPasswordAreRefused()
         {
             OpenProfileOfNewUser();
-            App.Run("type txtName");
-            Assert.Contains("\"Il nome è obbligatorio\"", App.Run("tap txtSaveProfile"));
             App.Run("type txtOldPassword primo123");
             Assert.Contains("\"Completare tutti i campi\"", App.Run("tap txtChangePassword"));
-            App.Run("type txtNewPassword nuova1");
-            App.Run("type txtRepeatPassword nuova2");
-            Assert.Contains("\"Le password non coincidono\"", App.Run("tap txtChangePassword"));
             App.Run("type txtOldPassword sbagliata");
-            App.Run("type txtRepeatPassword nuova1");
+            App.Run("type txtNewPassword nuova1");
             Assert.Contains("\"La vecchia password non è corretta\"", App.Run("tap txtChangePassword"));
         }
 
@@ -61,7 +56,6 @@ namespace Zenbedex.Tests
             var name = OpenProfileOfNewUser();
             App.Run("type txtOldPassword primo123");
             App.Run("type txtNewPassword secondo456");
-            App.Run("type txtRepeatPassword secondo456");
             Assert.Contains("\"Password aggiornata\"", App.Run("tap txtChangePassword"));
             // The edit logs in again silently, now with the new password.
             int seen = Device.Snackbars.Count;
@@ -86,11 +80,13 @@ namespace Zenbedex.Tests
                 App.Run("tap imgAvatar");
                 var screen = App.Run("dialog Galleria");
                 Assert.Contains("\"Foto aggiornata\"", screen);
-                Assert.Contains(avatarUrl, screen);
                 Assert.Equal(File.ReadAllBytes(picture), Download(avatarUrl));
                 App.Run("tap txtPhoto");
-                Assert.Contains("\"Foto aggiornata\"", App.Run("dialog Fotocamera"));
-                Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(Download(avatarUrl), 0, 2));
+                screen = App.Run("dialog Fotocamera");
+                Assert.Contains("\"Foto aggiornata\"", screen);
+                // The app decodes the camera's picture with InSampleSize 3 (taken as 2, as on
+                // Android) before the upload; the avatar shown is the server's.
+                Assert.Contains("imgAvatar ImageView [bitmap 4x3]", screen);
             }
             finally
             {

@@ -20,7 +20,7 @@ namespace Zenbedex.Tests
 
         static readonly NumberFormatInfo italian = new NumberFormatInfo { NumberDecimalSeparator = ",", NumberGroupSeparator = "." };
 
-        static JObject Data()
+        internal static JObject Data()
         {
             var dir = Path.GetDirectoryName(typeof(ShopServer.ShopServerApp).Assembly.Location);
             return JObject.Parse(File.ReadAllText(Path.Combine(dir, "data.json")));
@@ -94,7 +94,7 @@ namespace Zenbedex.Tests
         }
 
         [Fact]
-        public void PollutionFiguresAreTheSumsOfMariosTransactions()
+        public void PollutionFiguresAreTheSumsOfMariosTransactionsWithTinyOnesKept()
         {
             App.Login("mario", "mario123");
             App.Run("row listMenu 6");
@@ -104,8 +104,9 @@ namespace Zenbedex.Tests
             Assert.Equal(ConfigurationHelper.TitleEco, Text("txtTitleEco"));
             Assert.Equal("Cambiamento climatico: " + sum("climate_change"), Text("txtClimateChange"));
             Assert.Equal("Risorse: " + sum("resources"), Text("txtResources"));
-            Assert.Equal("Salute umana: " + sum("human_health"), Text("txtHumanHealth"));
-            Assert.Equal("Riduzione danneggiamento ecosistemi: " + sum("riduzione_danneggiamento_ecosistemi"), Text("txtEcosystemDamageReduction"));
+            // Sums that two decimals would show as zero keep their significant digits.
+            Assert.Equal("Salute umana: 0,00024", Text("txtHumanHealth"));
+            Assert.Equal("Riduzione danneggiamento ecosistemi: 0,0000005", Text("txtEcosystemDamageReduction"));
             Assert.Equal("Acidificazione: " + sum("Acidification"), Text("txtAcidification"));
             Assert.Equal("Eutrofizzazione marina: " + sum("MarineEutrophication"), Text("txtMarineEutrophication"));
             Assert.Equal("Esaurimento risorse minerali e fossili: " + sum("MineralFossilResourceDepletion"), Text("txtMineralFossilResourceDepletion"));
@@ -114,7 +115,7 @@ namespace Zenbedex.Tests
         }
 
         [Fact]
-        public void LuciaIsAskedForHerFiscalCodeThenSeesHerRefunds()
+        public void LuciaIsAskedForHerFiscalCodeThenSeesHerHeldItem()
         {
             App.Login("lucia", "lucia123");
             App.Run("row listMenu 3");
@@ -124,12 +125,17 @@ namespace Zenbedex.Tests
             Assert.Equal("Inserire il codice fiscale", Device.Toasts.Last());
             Assert.Single(Device.Dialogs);
 
+            App.Run("type txtFiscalCode abc123");
+            App.Run("tap btnSendCode");
+            Assert.Equal("Codice fiscale non valido", Device.Toasts.Last());
+            Assert.Single(Device.Dialogs);
+
             App.Run("type txtFiscalCode BNCLCU85M41F205Z");
-            var screen = App.Run("tap btnSendCode");
+            App.Run("tap btnSendCode");
             Assert.Empty(Device.Dialogs);
-            Assert.Equal("BNCLCU85M41F205Z", ZenbedexAppCenter.Instance.UserLogged.FiscalCode);
             Assert.Equal("BNCLCU85M41F205Z", RealmUserModel.GetUser().FiscalCode);
-            Assert.Contains("txtNoRefunds TextView \"Nessun rimborso\"", screen);
+            var screen = App.Run("row listMenu 4");
+            Assert.Contains("txtProductName TextView \"Specchio antico\" / txtProductStore TextView \"Napoli Vomero\"", screen);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace Zenbedex.Droid.DialogFragments
 
 		void SendCode()
 		{
-			string code = txtFiscalCode.Text?.Trim().ToUpperInvariant();
+			string code = txtFiscalCode.Text;
 			if (string.IsNullOrEmpty(code))
 			{
 				Toast.MakeText(activity, "Inserire il codice fiscale", ToastLength.Long).Show();

@@ -42,9 +42,11 @@ namespace Zenbedex.Droid.Fragments
 			return view;
 		}
 
+		// A figure that two decimals would show as zero keeps its significant digits (0,00024).
 		void SetFigure(View view, int id, string label, decimal value)
 		{
-			view.FindViewById<TextView>(id).Text = label + ": " + value.ToString("N2", italian);
+			string format = value != 0 && Math.Round(value, 2) == 0 ? "0.############################" : "N2";
+			view.FindViewById<TextView>(id).Text = label + ": " + value.ToString(format, italian);
 		}
 
 		void ShowError(string message)

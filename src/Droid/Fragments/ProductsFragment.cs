@@ -187,8 +187,6 @@ namespace Zenbedex.Droid.Fragments
                             edited.Text = txtFilterText.Text;
                             edited.Distance = int.TryParse(txtFilterDistance.Text, out distance) && distance > 0 ? distance : 0;
                             filter = edited;
-                            if (filter.Distance > 0 && LastFix(activity) == null)
-                                ShowError("Posizione non disponibile: la distanza non è applicata");
                             GetItems(0);
                         })
                         .SetNegativeButton("Annulla", (s, e) => { })

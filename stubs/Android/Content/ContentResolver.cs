@@ -1,4 +1,4 @@
-// Stand-in for Android.Content.ContentResolver (Mono.Android): opens file:// and FileProvider content:// URIs as files.
+// Stand-in for Android.Content.ContentResolver (Mono.Android): opens file://, FileProvider and media store content:// URIs as files.
 using System.IO;
 
 namespace Android.Content
@@ -17,6 +17,7 @@ namespace Android.Content
         public void TakePersistableUriPermission(Android.Net.Uri uri, ActivityFlags modeFlags) { }
 
         static string FileOf(Android.Net.Uri uri) => uri.Scheme == "file" && uri.Path != null ? uri.Path
-            : Android.Support.V4.Content.FileProvider.FileOf(uri) ?? throw new FileNotFoundException("No content provider: " + uri);
+            : Android.Support.V4.Content.FileProvider.FileOf(uri) ?? Android.Provider.MediaStore.Images.Media.FileOf(uri)
+            ?? throw new FileNotFoundException("No content provider: " + uri);
     }
 }

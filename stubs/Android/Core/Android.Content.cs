@@ -27,6 +27,8 @@ namespace Android.Content
 
         public Java.IO.File[] GetExternalFilesDirs(string type) => new[] { GetExternalFilesDir(type) };
 
+        public Java.IO.File CacheDir => Device.Folder("cache");
+
         public void GrantUriPermission(string toPackage, Android.Net.Uri uri, ActivityFlags modeFlags) { }
 
         public Java.Lang.Object GetSystemService(string name)

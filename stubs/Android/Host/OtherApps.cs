@@ -51,12 +51,10 @@ namespace AndroidStandIn
             return Tuple.Create(Result.Ok, (Intent)null);
         }
 
+        // The picked picture, as the gallery's content:// URI.
         static Tuple<Result, Intent> Gallery(Intent request)
         {
-            var file = new Java.IO.File(Device.Folder("gallery"), "picture_" + Guid.NewGuid().ToString("N") + ".bmp");
-            using (var stream = File.Create(file.AbsolutePath))
-                WritePicture(stream);
-            return Tuple.Create(Result.Ok, new Intent().SetData(Android.Net.Uri.FromFile(file)));
+            return Tuple.Create(Result.Ok, new Intent().SetData(MediaStore.Images.Media.Insert(WritePicture)));
         }
 
         static void WritePicture(Stream stream)
