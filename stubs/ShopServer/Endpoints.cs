@@ -102,7 +102,7 @@ namespace ShopServer
             {
                 string code = (S(b, "TaxCode") ?? "").Trim().ToUpperInvariant();
                 if (!Regex.IsMatch(code, "^[A-Z0-9]{16}$"))
-                    return Answer(false, "Codice fiscale non valido", 400, false);
+                    return Refuse("Codice fiscale non valido", data: false);
                 u["FiscalCode"] = code;
                 return Reply(true);
             });
@@ -220,7 +220,7 @@ namespace ShopServer
                 var card = s.Card(Route(c, "card"));
                 int? owner = (int?)card?["UserId"];
                 if (card == null || I(card, "Type") != QInt(c, "type") || !Eq(S(card, "FiscalCode"), Route(c, "fiscalCode")) || owner.HasValue && owner != id)
-                    return Answer(false, "Carta non valida: controlla numero, tipo e codice fiscale", 400, false);
+                    return Refuse("Carta non valida: controlla numero, tipo e codice fiscale", data: false);
                 foreach (var other in s["Cards"].Where(x => (int?)x["UserId"] == id))
                     other["UserId"] = null;
                 card["UserId"] = id;
@@ -278,7 +278,8 @@ namespace ShopServer
         static IResult Answer(bool ok, string error, int code, object data) =>
             Results.Text(JsonSerializer.Serialize(new { Ok = ok, ErrorMessage = error, Code = code, Data = data }, Json), "application/json", Encoding.UTF8);
         static IResult Reply(object data) => Answer(true, null, 0, data);
-        static IResult Refuse(string message, int code = 400) => Answer(false, message, code, null);
+        // data: what a refused call whose Data the app reads as a value (a bool) carries instead of null.
+        static IResult Refuse(string message, int code = 400, object data = null) => Answer(false, message, code, data);
 
         static IResult OpenSession(HttpContext c, ShopState s, JsonNode user)
         {

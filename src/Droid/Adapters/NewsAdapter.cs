@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Android.Content;
 using Android.Support.V7.Widget;
