@@ -25,7 +25,7 @@ namespace Zenbedex
         private static async Task<List<Category>> GetAllFromWeb(Action<string> showError)
         {
             var categories = await ConnectionModel.Instance.Get<List<Category>>(ConfigurationHelper.CategoryURL, showError, 0);
-            if (categories.Ok)
+            if (categories != null && categories.Ok)
             {
                 var realm = DBContext.GetDBFromCore();
                 using (var t = realm.BeginWrite())
@@ -48,7 +48,8 @@ namespace Zenbedex
             }
             else
             {
-                showError.Invoke(categories.ErrorMessage);
+                if (categories != null)
+                    showError.Invoke(categories.ErrorMessage);
                 return null;
             }
         }

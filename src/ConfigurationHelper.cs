@@ -51,7 +51,7 @@ namespace Zenbedex
         public static string FBEnableUrl = BaseURL + "api/AccountHelper/facebook";
         public static string LogoutUrl = BaseURL + "api/AccountHelper/Logout";
         public static string TransactionUrl = BaseURL + "api/transaction";
-        public static string HandlerMyImage = BaseURL + "Handler/GetAvatar.ashx?username={0}&a=" + DateTime.Now.ToString("ddMMyyyyhhmmssfff");
+        public static string HandlerMyImage => BaseURL + "Handler/GetAvatar.ashx?username={0}&a=" + DateTime.Now.ToString("ddMMyyyyhhmmssfff");
         public static string imagePath = "https://images.shop.example/images/news/";
         public static string MailTo = "servizioclienti@shop.example";
         public static string Privacy = @"INFORMATIVA SUL TRATTAMENTO DEI DATI PERSONALI AI SENSI DEGLI ARTT. 13 REG. UE 2016/679 (GDPR) E 13 D.LGS. 196/2003 (CODICE DELLA PRIVACY)

@@ -81,7 +81,7 @@ namespace Zenbedex
             string url = ConfigurationHelper.EditProfileImage;
             try
             {
-                // File and path errors are not WebException, so they propagate to the caller.
+                // File and path errors are not HttpRequestException, so they propagate to the caller.
                 var data = File.ReadAllBytes(path);
                 var content = new ByteArrayContent(data);
                 content.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data")
@@ -97,7 +97,7 @@ namespace Zenbedex
                 // null.
                 return responseMessage.IsSuccessStatusCode? JsonConvert.DeserializeObject<ResponseModel<string>>(await responseMessage.Content.ReadAsStringAsync()).Data: null;
             }
-            catch (WebException)
+            catch (HttpRequestException)
             {
                 return null;
             }
@@ -171,8 +171,6 @@ namespace Zenbedex
         {
             try
             {
-                // Only WebException is caught here. Other exceptions, including JSON parse errors,
-                // reach the caller without showError being called.
                 HttpResponseMessage response = await client.DeleteAsync(URL);
 
                 if (response != null && response.IsSuccessStatusCode)
@@ -183,7 +181,7 @@ namespace Zenbedex
 
                 return null;
             }
-            catch (WebException)
+            catch (Exception)
             {
                 showError("Errore di comunicazione col server");
                 return null;

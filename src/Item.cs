@@ -130,9 +130,9 @@ namespace Zenbedex
             if (idCategoria != null)
                 url += "&IDCategory=" + idCategoria.Value;
 
-            // Description, province and region are appended without URL encoding.
+            // Description, province and region are URL encoded, so '&', '#' or '+' stay in the value.
             if (!String.IsNullOrEmpty(filterDescription))
-                url += "&description=" + filterDescription;
+                url += "&description=" + Uri.EscapeDataString(filterDescription);
 
             if (isShowcase.HasValue && isShowcase.Value)
                 url += "&showcase=true";
@@ -140,10 +140,10 @@ namespace Zenbedex
             if (promo) url += "&promo=true";
 
             if (!String.IsNullOrEmpty(province))
-                url += "&province=" + province;
+                url += "&province=" + Uri.EscapeDataString(province);
 
             if (!String.IsNullOrEmpty(region))
-                url += "&region=" + region.Trim();
+                url += "&region=" + Uri.EscapeDataString(region.Trim());
 
             if (sort == SortType.DISTANCE)
             {

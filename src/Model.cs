@@ -82,7 +82,7 @@ namespace Zenbedex
 
         public object Clone()
         {
-            return new PromoEvent() { IdPromoEvent = IdPromoEvent, ImageBanner = ImageBanner, StartDate = StartDate, EndDate = EndDate, Name = Name, Color = Color, TextColor = TextColor, PercPromo = PercPromo };
+            return new PromoEvent() { IdPromoEvent = IdPromoEvent, ImageBanner = ImageBanner, ImageShowcase = ImageShowcase, StartDate = StartDate, EndDate = EndDate, Name = Name, Color = Color, TextColor = TextColor, PercPromo = PercPromo };
         }
     }
     public static class PromoEventModels

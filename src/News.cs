@@ -73,7 +73,7 @@ namespace Zenbedex
                 {
                     var db = DBContext.GetDBFromCore();
                     // First throws if the store is not in the local cache.
-                    url = "https://" + db.All<Store>().First(s => s.IdZenbedex == IdZenbedex).Site;
+                    url = ZenbedexAppCenter.GetSecureUrl(db.All<Store>().First(s => s.IdZenbedex == IdZenbedex).Site);
                 }
 
                 url = url.Replace("www.", "");

@@ -52,12 +52,12 @@ namespace Zenbedex
         {
             string url = string.Format(ConfigurationHelper.NewsURLSingle, idNews);
             var res = ConnectionModel.Instance.Get<News>(url, showError).Result;
-            // Unlike the other Get overloads, a null response throws here.
-            if (res.Ok)
+            // As in the other Get overloads, a null response returns null.
+            if (res != null && res.Ok)
             {
                 return res.Data;
             }
-            else
+            else if (res != null)
                 showError(res.ErrorMessage);
             return null;
         }

@@ -48,6 +48,7 @@ namespace Zenbedex
                         if (user.BirthDate.HasValue)
                             existingUser.BirthDate = new DateTimeOffset(user.BirthDate.Value.Year, user.BirthDate.Value.Month, user.BirthDate.Value.Day, 0, 0, 0, new TimeSpan(0));
                         existingUser.CapS = user.CapS;
+                        existingUser.Available = user.Available;
                         if (user.Card != null)
                         {
                             // The card's fields are copied into a fresh instance rather than
@@ -56,7 +57,6 @@ namespace Zenbedex
                             card.CardId = user.Card.CardId;
                             card.Id = user.Card.Id;
                             card.Type = user.Card.Type;
-                            existingUser.Available = user.Available;
                             card.UserId = user.Card.UserId;
                             existingUser.Card = card;
                         }

@@ -271,9 +271,9 @@ namespace Zenbedex
 			// Returns null, not an empty link, when Details, ImageHome or Site is missing.
 			if (this.Details == null || string.IsNullOrEmpty(Details.ImageHome) || string.IsNullOrEmpty(Site))
 				return null;
-			// UrlEncode turns "shop front.jpg" into "shop+front.jpg" and a '/' into "%2F", so
-			// ImageHome is only a file name under /images/home/.
-			return ZenbedexAppCenter.GetSecureUrl(Site) + "/images/home/" + System.Net.WebUtility.UrlEncode(Details.ImageHome);
+			// EscapeDataString turns "shop front.jpg" into "shop%20front.jpg" and a '/' into "%2F",
+			// so ImageHome is only a file name under /images/home/.
+			return ZenbedexAppCenter.GetSecureUrl(Site) + "/images/home/" + Uri.EscapeDataString(Details.ImageHome);
 		}
 
 		/// <summary>
@@ -284,7 +284,7 @@ namespace Zenbedex
 		{
 			double lat = 0;
 			double lon = 0;
-			if (!double.TryParse(Latitude, out lat) || !double.TryParse(Longitude, out lon))
+			if (!double.TryParse(Latitude, NumberStyles.Any, CultureInfo.InvariantCulture, out lat) || !double.TryParse(Longitude, NumberStyles.Any, CultureInfo.InvariantCulture, out lon))
 				return 0;
 
 			var loc1 = new GeoCoordinatePortable.GeoCoordinate(latitude, longitude);
@@ -325,6 +325,7 @@ namespace Zenbedex
 			{
 				Address = this.Address,
 				Analytics = this.Analytics,
+				BancaSella = this.BancaSella,
 				Bazar = this.Bazar,
 				BusinessName = this.BusinessName,
 				Description = this.Description,

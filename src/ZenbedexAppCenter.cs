@@ -44,11 +44,11 @@ namespace Zenbedex
 		{
 			if (url.Contains("secondhand-store.example"))
 			{
-				return "https://" + url.Replace("http://", "").Replace("www.", "");
+				return "https://" + url.Replace("https://", "").Replace("http://", "").Replace("www.", "");
 			}
 			else
 			{
-				return "https://" + url.Replace("http://", "");
+				return "https://" + url.Replace("https://", "").Replace("http://", "");
 			}
 		}
 

@@ -192,8 +192,9 @@ namespace Zenbedex.Droid
 					return;
 				}
 			}
-			// relativeCard is not hidden again here, so a card shown earlier stays visible if the
-			// card later disappears.
+			// relativeCard is hidden again here, so a card shown earlier goes if the card later
+			// disappears.
+			relativeCard.Visibility = ViewStates.Gone;
 			llMessage.Visibility = ViewStates.Visible;
 
 		}

@@ -28,6 +28,8 @@ namespace Zenbedex.Droid
         TextView txtLogin, txtSkip, txtForgottenPassword, txtSignUp;
         EditText txtUsername, txtPassword;
         LinearLayout llLoader;
+        // The forgotten-password dialog's own loader, hidden by ManageForgotPasswordErrors.
+        LinearLayout llDialogLoader;
 
         ICallbackManager callbackManager;
 
@@ -83,7 +85,7 @@ namespace Zenbedex.Droid
                 builder.SetView(view);
                 builder.SetCanceledOnTouchOutside(true);
                 Button send = view.FindViewById<Button>(Resource.Id.btnSend);
-                LinearLayout loader = view.FindViewById<LinearLayout>(Resource.Id.llLoader);
+                LinearLayout loader = llDialogLoader = view.FindViewById<LinearLayout>(Resource.Id.llLoader);
                 EditText txtEmail = view.FindViewById<EditText>(Resource.Id.txtEmail);
                 send.Click += delegate
                 {
@@ -105,7 +107,6 @@ namespace Zenbedex.Droid
                             // stays open.
                             if (res != null && !res.Ok)
                             {
-                                RunOnUiThread(() => loader.Visibility = ViewStates.Invisible);
                                 ManageForgotPasswordErrors(res.ErrorMessage);
                             }
                             else if (res != null)
@@ -228,7 +229,7 @@ namespace Zenbedex.Droid
         {
             RunOnUiThread(() =>
             {
-                llLoader.Visibility = ViewStates.Invisible;
+                llDialogLoader.Visibility = ViewStates.Invisible;
                 Snackbar.Make(FindViewById<RelativeLayout>(Resource.Id.resultLayout), message, Snackbar.LengthLong).SetAction("OK", (v) => { }).Show();
             });
         }

@@ -70,7 +70,7 @@ namespace Zenbedex.Droid
             var config = new ImageLoaderConfiguration.Builder(this)
                             .DiskCacheFileCount(25)
                             .ImageDownloader(new NostraCustomDowloader(this))
-                            .ThreadPriority(Convert.ToInt32(ThreadPriority.UrgentAudio))
+                            .ThreadPriority(Java.Lang.Thread.MaxPriority)
                             .DefaultDisplayImageOptions(options)
                             .Build();
             // The shared singleton must be initialised once here before any display call.

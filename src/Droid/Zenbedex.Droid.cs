@@ -373,17 +373,17 @@ namespace Zenbedex.Droid
 			txtPrice.Text = Java.Util.Currency.GetInstance(Java.Util.Locale.Italy).GetSymbol(Java.Util.Locale.Italy)
 							+ string.Format("{0:F2}", item.Price);
 			// When CloneZenbedex is null, the address, region, city and contact views keep their
-			// layout defaults. The click handlers below still read CloneZenbedex.
+			// layout defaults, and the click handlers below do nothing.
 			if (this.item.CloneZenbedex != null)
 			{
 				txtAddress.Text = this.item.CloneZenbedex.Address;
 				txtProvince.Text = this.item.CloneZenbedex.Country;
-				// First throws InvalidOperationException if no region has a province whose Code
-				// equals CloneZenbedex.Country. The province code stored in Country is the only
-				// link to the region.
-				currentRegion = regionList.First(r => r.Provinces.Select(p => p.Code).Contains(item.CloneZenbedex.Country)).Description;
+				// No region is shown when none has a province whose Code equals
+				// CloneZenbedex.Country. The province code stored in Country is the only link to the
+				// region.
+				currentRegion = regionList.FirstOrDefault(r => r.Provinces.Select(p => p.Code).Contains(item.CloneZenbedex.Country))?.Description;
 				// TrimEnd drops trailing whitespace from the stored region description.
-				txtRegion.Text = currentRegion.TrimEnd();
+				txtRegion.Text = currentRegion?.TrimEnd();
 				txtCity.Text = item.CloneZenbedex.City;
 				txtEmail.Text = item.CloneZenbedex.Email;
 				txtMobile.Text = item.CloneZenbedex.Telephone;
@@ -404,12 +404,16 @@ namespace Zenbedex.Droid
 				{
 					fab.Click += (c, d) =>
 					{
+						// The flag is read and set on the UI thread at each tap, so a tap while an
+						// order is running starts no other.
+						if (btnPushed)
+							return;
+						btnPushed = true;
 						// initOrder runs on a thread-pool thread so the UI thread is not blocked.
 						// The result dialog has to be posted back with RunOnUiThread because views
 						// may only be touched on the UI thread.
 						ThreadPool.QueueUserWorkItem((o) =>
 						{
-							btnPushed = true;
 							// ShowError is the failure callback. It posts itself to the UI thread,
 							// so it can be called from this worker thread.
 							bool result = OrderModel.initOrder(item, ShowError);
@@ -439,6 +443,8 @@ namespace Zenbedex.Droid
 			//site link
 			this.txtSite.Click += (c, d) =>
 			{
+				if (this.item.CloneZenbedex == null)
+					return;
 
 				Intent nIntent = new Intent(Intent.ActionView);
 				// The site string goes through GetSecureUrl before it is parsed and opened in a
@@ -450,6 +456,8 @@ namespace Zenbedex.Droid
 
 			this.imgSiteIcon.Click += (c, d) =>
 			{
+				if (this.item.CloneZenbedex == null)
+					return;
 				Intent nIntent = new Intent(Intent.ActionView);
 				nIntent.SetData(Uri.Parse(ZenbedexAppCenter.GetSecureUrl(this.item.CloneZenbedex.Site)));
 				StartActivity(nIntent);
@@ -459,6 +467,8 @@ namespace Zenbedex.Droid
 			//insex email
 			this.txtEmail.Click += (c, d) =>
 			{
+				if (this.item.CloneZenbedex == null)
+					return;
 				Intent email = new Intent(Intent.ActionSend);
 				// The message/rfc822 type narrows the handlers offered to e-mail apps.
 				email.SetType("message/rfc822");
@@ -471,6 +481,8 @@ namespace Zenbedex.Droid
 
 			this.imgEmailIcon.Click += (c, d) =>
 			{
+				if (this.item.CloneZenbedex == null)
+					return;
 				Intent email = new Intent(Intent.ActionSend);
 				email.SetType("message/rfc822");
 				email.PutExtra(Intent.ExtraEmail, new[] { this.item.CloneZenbedex.Email });
@@ -482,6 +494,8 @@ namespace Zenbedex.Droid
 			// phone intent
 			this.txtMobile.Click += (c, d) =>
 			{
+				if (this.item.CloneZenbedex == null)
+					return;
 				Intent phone = new Intent(Intent.ActionDial);
 				// ActionDial only opens the dialer with the number filled in. It does not place
 				// the call, so no call permission is used.
@@ -491,6 +505,8 @@ namespace Zenbedex.Droid
 
 			this.imgMobileIcon.Click += (c, d) =>
 			{
+				if (this.item.CloneZenbedex == null)
+					return;
 				Intent phone = new Intent(Intent.ActionDial);
 				phone.SetData(Uri.Parse("tel:" + this.item.CloneZenbedex.Telephone));
 				StartActivity(phone);
@@ -498,6 +514,8 @@ namespace Zenbedex.Droid
 			// map intent
 			this.txtAddress.Click += (c, d) =>
 			{
+				if (this.item.CloneZenbedex == null)
+					return;
 				Intent map = new Intent(Intent.ActionView);
 				// The map is opened with "daddr=latitude,longitude", for example
 				// "daddr=45.46,9.19", which asks for directions to the shop.
@@ -507,6 +525,8 @@ namespace Zenbedex.Droid
 
 			this.imgAddressIcon.Click += (c, d) =>
 			{
+				if (this.item.CloneZenbedex == null)
+					return;
 				Intent map = new Intent(Intent.ActionView);
 				map.SetData(Uri.Parse("http://maps.google.com/maps?daddr=" + this.item.CloneZenbedex.Latitude + "," + this.item.CloneZenbedex.Longitude));
 				StartActivity(map);

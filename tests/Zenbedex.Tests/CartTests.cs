@@ -19,8 +19,14 @@ namespace Zenbedex.Tests
         {
             App.Login("mario", "mario123");
             Add("Giacca di jeans", "btnCart_continue");
-            // The same item bought again stays one line of its order.
-            Add("Giacca di jeans", "btnCart_continue");
+            // The same item bought again stays one line of its order; a second quick tap starts
+            // no other order.
+            ProductsTests.OpenItem("Giacca di jeans");
+            Device.Run("tap fabBuy");
+            Device.Run("tap fabBuy");
+            Device.Wait();
+            Assert.Single(Device.Dialogs);
+            App.Run("tap btnCart_continue");
             var screen = Add("Cappotto di lana", "btnCart_cart");
             Assert.IsType<CartActivity>(Device.Current);
             Assert.Contains("recyclerProductsOutlet RecyclerView 2 rows", screen);

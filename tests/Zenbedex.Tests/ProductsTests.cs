@@ -85,6 +85,14 @@ namespace Zenbedex.Tests
             Assert.Contains("Lampada", screen);
             Assert.DoesNotContain("Milano", screen);
 
+            // A '&' in the text stays part of it.
+            App.Run("tap txtFilters");
+            App.Run("type txtFilterDistance");
+            App.Run("type txtFilterText pelle & cuoio");
+            screen = App.Run("dialog Applica");
+            Assert.Contains("Borsa in pelle", screen);
+            Assert.DoesNotContain("Divano", screen);
+
             App.Run("tap txtFilters");
             App.Run("type txtFilterText nessuno");
             Assert.Contains("Nessun prodotto", App.Run("dialog Applica"));
@@ -102,6 +110,13 @@ namespace Zenbedex.Tests
             Assert.Contains("tel:0817654321", App.Run("tap txtMobile"));
             Assert.Contains("napoli@shop.example", App.Run("tap Emailicon"));
             Assert.Contains("www.napoli.shop.example/elettronica/", App.Run("menu shareid"));
+
+            // A site given with its scheme opens as it is.
+            App.Run("back");
+            OpenItem("Sedia Thonet");
+            var site = App.Run("tap txtSite");
+            Assert.Contains("https://www.torino.shop.example", site);
+            Assert.DoesNotContain("https://https://", site);
         }
 
         [Fact]

@@ -87,6 +87,12 @@ namespace Zenbedex.Tests
                 // The app decodes the camera's picture with InSampleSize 3 (taken as 2, as on
                 // Android) before the upload; the avatar shown is the server's.
                 Assert.Contains("imgAvatar ImageView [bitmap 4x3]", screen);
+
+                // A tall picture is scaled down to fit within 1280x720: 400x800 becomes 360x720.
+                using (var file = File.Create(picture))
+                    Bitmap.CreateBitmap(800, 1600, Bitmap.Config.Argb8888).Compress(Bitmap.CompressFormat.Jpeg, 100, file);
+                App.Run("tap txtPhoto");
+                Assert.Contains("imgAvatar ImageView [bitmap 360x720]", App.Run("dialog Fotocamera"));
             }
             finally
             {

@@ -28,6 +28,8 @@ namespace Zenbedex.Droid.Adapters
         ImageLoader imageLoader;
         Context context;
         int pagePosition;
+        // The list length at which the next page was last asked for.
+        int requestedAt;
         IDataAdapter owner;
         PromoEvent promo;
 
@@ -52,7 +54,7 @@ namespace Zenbedex.Droid.Adapters
             DisplayImageOptions op = new DisplayImageOptions.Builder().CacheOnDisk(true)
                 .ConsiderExifParams(true).ImageScaleType(Com.Nostra13.Universalimageloader.Core.Assist.ImageScaleType.Exactly).BitmapConfig(Bitmap.Config.Rgb565).Build();
 
-            ImageLoaderConfiguration def = new ImageLoaderConfiguration.Builder(context).DiskCacheFileCount(25).ImageDownloader(new Others.NostraCustomDowloader(context)).ThreadPriority(Convert.ToInt32(Android.OS.ThreadPriority.UrgentAudio)).DefaultDisplayImageOptions(op).Build();
+            ImageLoaderConfiguration def = new ImageLoaderConfiguration.Builder(context).DiskCacheFileCount(25).ImageDownloader(new Others.NostraCustomDowloader(context)).ThreadPriority(Java.Lang.Thread.MaxPriority).DefaultDisplayImageOptions(op).Build();
             imageLoader = ImageLoader.Instance;
             imageLoader.Init(def);
 
@@ -123,21 +125,19 @@ namespace Zenbedex.Droid.Adapters
             {
                 vh.ImgPromo.Visibility = ViewStates.Visible;
                 imageLoader.DisplayImage(null, (vh.ImgPromo));
-                // The promo badge loads only when the item itself has images; otherwise it stays
-                // cleared but visible.
-                if (images.Count > 0)
-                {
-                    imageLoader.DisplayImage(promo.GetImageUrl(), vh.ImgPromo, null, new ImageLoadingListener(false));
-                }
+                // The promo badge loads whether or not the item itself has images.
+                imageLoader.DisplayImage(promo.GetImageUrl(), vh.ImgPromo, null, new ImageLoadingListener(false));
             }
 
             vh.TxtTitle.Text = items[position].Title;
-            // Category text is only set when present, so a recycled row can keep an earlier item's
+            // Category text is cleared when absent, so a recycled row keeps no earlier item's
             // category.
             if (items[position].ProductCategory != null && !String.IsNullOrEmpty(items[position].ProductCategory.Description))
             {
                 vh.TxtCategory.Text = items[position].ProductCategory.Description;
             }
+            else
+                vh.TxtCategory.Text = "";
             // Former price is rebuilt from the discounted one: 80.00 at 20 percent gives 80 / 80 *
             // 100 = 100.00. PercPromo of 100 would divide by zero.
             vh.TxtPriceBefore.Text = promo != null && items[position].PromoEvent
@@ -148,11 +148,14 @@ namespace Zenbedex.Droid.Adapters
             {
                 vh.TxtLocation.Text = items[position].CloneZenbedex.City;
             }
+            else
+                vh.TxtLocation.Text = "";
 
-            // Binding the last row requests the next page; a single-item list never does, and
-            // rebinding the last row requests again.
-            if (position == items.Count - 1 && items.Count != 1)
+            // Binding the last row requests the next page once for each list length; a single-item
+            // list never does.
+            if (position == items.Count - 1 && items.Count != 1 && requestedAt != items.Count)
             {
+                requestedAt = items.Count;
                 pagePosition++;
                 owner.GetItems(pagePosition);
             }

@@ -18,6 +18,8 @@ namespace Zenbedex.Droid.Adapters
         Context context;
         INewsAdapter owner;
         int pagePosition;
+        // The list length at which the next page was last asked for.
+        int requestedAt;
 
         public NewsAdapter(List<News> news, Context context, INewsAdapter owner)
         {
@@ -55,9 +57,11 @@ namespace Zenbedex.Droid.Adapters
             vh.TxtTitle.Text = news[position].Title;
             vh.TxtDate.Text = news[position].InsertDate.ToString("dd/MM/yyyy");
 
-            // The last row asks for the next page; an empty page adds no rows, so paging stops.
-            if (position == news.Count - 1)
+            // The last row asks for the next page once for each list length; an empty page adds no
+            // rows, so paging stops.
+            if (position == news.Count - 1 && requestedAt != news.Count)
             {
+                requestedAt = news.Count;
                 pagePosition++;
                 owner.GetNews(pagePosition);
             }

@@ -50,8 +50,7 @@ namespace Zenbedex.Droid.Fragments
         }
 
         /// <summary>
-        /// Page 0 reloads the list; any other page loads the next one not yet loaded (the
-        /// adapter's own count may run ahead when its last row is bound again).
+        /// Page 0 reloads the list; any other page loads the next one not yet loaded.
         /// </summary>
         public void GetItems(int pagePosition = 0, string text = null)
         {

@@ -94,8 +94,8 @@ namespace Zenbedex.Droid.Helpers
         }
 
         /// <summary>
-        /// Limits the image to 1280 wide for portrait or square images, and 720 high for landscape
-        /// ones. If scaling fails, the original bitmap is returned unrecycled.
+        /// Scales a larger image down, its aspect ratio kept, to fit within 1280 wide and 720 high.
+        /// If scaling fails, the original bitmap is returned unrecycled.
         /// </summary>
         public static Bitmap ResizeBitmap(Bitmap bitmap)
         {
@@ -104,17 +104,17 @@ namespace Zenbedex.Droid.Helpers
                 Bitmap result = null;
                 if (bitmap.Width > maxWidth || bitmap.Height > maxHeight)
                 {
-                    if (bitmap.Width > bitmap.Height)
+                    if (bitmap.Height * maxWidth >= bitmap.Width * maxHeight)
                     {
-                        // Landscape example: 4000x3000 gives 4000 * 720 / 3000 = 960, so the
+                        // Height bound example: 4000x3000 gives 4000 * 720 / 3000 = 960, so the
                         // result is 960x720.
                         int newWidth = bitmap.Width * maxHeight / bitmap.Height;
                         result = Bitmap.CreateScaledBitmap(bitmap, newWidth, maxHeight, false);
                     }
                     else
                     {
-                        // Portrait example: 3000x4000 gives 4000 * 1280 / 3000 = 1706, so the
-                        // result is 1280x1706.
+                        // Width bound example: 4000x1000 gives 1000 * 1280 / 4000 = 320, so the
+                        // result is 1280x320.
                         int newHeight = bitmap.Height * maxWidth / bitmap.Width;
                         result = Bitmap.CreateScaledBitmap(bitmap, maxWidth, newHeight, false);
                     }
@@ -147,7 +147,7 @@ namespace Zenbedex.Droid.Helpers
         /// <summary>
         /// On Android 9 and below, the bitmap goes into the MediaStore gallery. On newer versions,
         /// it is written as a JPEG to app-specific external storage and exposed through the
-        /// FileProvider. Returns null only on an outer failure.
+        /// FileProvider. Returns null when the image could not be stored.
         /// </summary>
         public static Android.Net.Uri GetImageUri(Android.Content.Context inContext, Android.Graphics.Bitmap inImage)
         {
@@ -163,13 +163,11 @@ namespace Zenbedex.Droid.Helpers
                     var uri = Android.Support.V4.Content.FileProvider.GetUriForFile(inContext,
                     inContext.PackageName + ".provider", file);
                     var resolver = inContext.ContentResolver;
-                    // If the write fails, the exception is only logged and the URI is still
-                    // returned, even though the file may be empty.
+                    // If the write fails, the exception is logged and null is returned.
                     try
                     {
-                        // The stream is not closed here, so the written data depends on it being
-                        // flushed later.
-                        var stream = resolver.OpenOutputStream(uri);
+                        // The stream is closed when the write ends, so the JPEG is flushed.
+                        using var stream = resolver.OpenOutputStream(uri);
                         if (stream != null)
                         {
                             if (!inImage.Compress(Bitmap.CompressFormat.Jpeg, 100, stream))
@@ -183,6 +181,7 @@ namespace Zenbedex.Droid.Helpers
                     catch (Exception ex)
                     {
                         System.Console.WriteLine(ex.Message);
+                        return null;
                     }
                     return uri;
                 }

@@ -106,7 +106,7 @@ namespace Zenbedex.Droid.Helpers
                     {
                         path = data.Data.ToString();
                         // This throws if the provider did not grant a persistable permission; the
-                        // catch below then leaves path set to the picked URI.
+                        // catch below then returns null.
                         activity.ContentResolver.TakePersistableUriPermission(data.Data, ActivityFlags.GrantReadUriPermission);
                         if ((int)Build.VERSION.SdkInt > (int)BuildVersionCodes.P)
                         {
@@ -127,6 +127,7 @@ namespace Zenbedex.Droid.Helpers
             catch (System.Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                path = null;
             }
 
             return path;

@@ -98,7 +98,7 @@ namespace Zenbedex.Droid.Others
 
         /// <summary>
         /// Returns the input unchanged when it fits within 1280x720. Otherwise the input is
-        /// recycled and a new scaled bitmap is returned.
+        /// recycled and a new bitmap, scaled down to fit within 1280x720, is returned.
         /// </summary>
         public static Bitmap ResizeBitmap(Bitmap bitmap)
         {
@@ -107,17 +107,17 @@ namespace Zenbedex.Droid.Others
             Bitmap result = null;
             if (bitmap.Width > maxWidth || bitmap.Height > maxHeight)
             {
-                if (bitmap.Width > bitmap.Height)
+                if (bitmap.Height * maxWidth >= bitmap.Width * maxHeight)
                 {
-                    // A landscape image is scaled to 720 high with its aspect ratio kept:
-                    // 4000x3000 becomes 960x720.
+                    // An image no wider than 16:9 is scaled to 720 high with its aspect ratio
+                    // kept: 4000x3000 becomes 960x720.
                     int newWidth = bitmap.Width * maxHeight / bitmap.Height;
                     result = Bitmap.CreateScaledBitmap(bitmap, newWidth, maxHeight, false);
                 }
                 else
                 {
-                    // A portrait or square image is scaled to 1280 wide with its aspect ratio
-                    // kept: 3000x4000 becomes 1280x1706.
+                    // A wider image is scaled to 1280 wide with its aspect ratio kept: 4000x1000
+                    // becomes 1280x320.
                     int newHeight = bitmap.Height * maxWidth / bitmap.Width;
                     result = Bitmap.CreateScaledBitmap(bitmap, maxWidth, newHeight, false);
                 }

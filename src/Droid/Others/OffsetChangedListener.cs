@@ -20,10 +20,12 @@ namespace Zenbedex.Droid.Others
         public void OnOffsetChanged(AppBarLayout layout, int verticalOffset)
         {
             // The offset is 0 when fully expanded and grows more negative as the bar collapses.
-            // The item is hidden while the bar is less than 400 pixels collapsed, and it is never
-            // shown again from here.
+            // The item is hidden while the bar is less than 400 pixels collapsed, and shown again
+            // beyond that.
             if (verticalOffset == 0 || verticalOffset > -400) //This number will need change depending on your layout
                 chartItem.SetVisible(false);
+            else
+                chartItem.SetVisible(true);
         }
     }
 }

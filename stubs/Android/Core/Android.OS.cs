@@ -43,11 +43,6 @@ namespace Android.OS
         }
     }
 
-    public enum ThreadPriority
-    {
-        UrgentAudio = -19,
-    }
-
     public static class Environment
     {
         public const string DirectoryPictures = "Pictures";

@@ -1,4 +1,5 @@
-// Stand-in for Java.Lang (Mono.Android): the base of every Java-side object and the Java exception type.
+// Stand-in for Java.Lang (Mono.Android): the base of every Java-side object, the Java exception type and
+// Java's thread priorities.
 using System;
 
 namespace Java.Lang
@@ -24,4 +25,9 @@ namespace Java.Lang
     }
 
     public class Exception : System.Exception { }
+
+    public class Thread
+    {
+        public const int MaxPriority = 10;
+    }
 }
