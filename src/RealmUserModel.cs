@@ -46,7 +46,7 @@ namespace Zenbedex
                         // stored at midnight UTC, so 1990-05-12 23:30 +02:00 becomes 1990-05-12
                         // 00:00 +00:00.
                         if (user.BirthDate.HasValue)
-                            existingUser.BirthDate = new DateTimeOffset(user.BirthDate.Value.Year, user.BirthDate.Value.Month, user.BirthDate.Value.Day, 0, 0, 0, new TimeSpan(0));
+                            existingUser.BirthDate = new DateTimeOffset(user.BirthDate.Value.Year, user.BirthDate.Value.Month, user.BirthDate.Value.Day, 0, 0, 0, TimeSpan.Zero);
                         existingUser.CapS = user.CapS;
                         existingUser.Available = user.Available;
                         if (user.Card != null)
@@ -137,7 +137,7 @@ namespace Zenbedex
                 result.Available = true;
                 // Same midnight UTC rebuild of the date as in PutUser.
                 if (user.BirthDate.HasValue)
-                    result.BirthDate = new DateTimeOffset(user.BirthDate.Value.Year, user.BirthDate.Value.Month, user.BirthDate.Value.Day, 0, 0, 0, new TimeSpan(0));
+                    result.BirthDate = new DateTimeOffset(user.BirthDate.Value.Year, user.BirthDate.Value.Month, user.BirthDate.Value.Day, 0, 0, 0, TimeSpan.Zero);
                 result.CapS = user.CapS;
                 if (user.Card != null)
                 {

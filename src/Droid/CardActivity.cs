@@ -69,7 +69,7 @@ namespace Zenbedex.Droid
 			}
 
 			// Set Window Status Bar color for Lollipop APIs
-			if ((int)Build.VERSION.SdkInt >= 21)
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
 			{
 				Window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);
 				Window.SetStatusBarColor(Resources.GetColor(Resource.Color.colorPrimaryDark));

@@ -43,7 +43,7 @@ namespace Zenbedex.Droid
 
             // The status bar colour can only be set from API 21 onward, so older devices keep the
             // theme's default.
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 Window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);
                 Window.SetStatusBarColor(Resources.GetColor(Resource.Color.orange));
@@ -139,7 +139,7 @@ namespace Zenbedex.Droid
             if (view != null)
             {
                 var inputMethodManager = (InputMethodManager)GetSystemService(InputMethodService);
-                inputMethodManager.HideSoftInputFromWindow(view.WindowToken, 0);
+                inputMethodManager.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
             }
         }
 

@@ -153,7 +153,7 @@ namespace Zenbedex.Droid.Helpers
         {
             try
             {
-                if ((int)Build.VERSION.SdkInt <= (int)BuildVersionCodes.P)
+                if (Build.VERSION.SdkInt <= BuildVersionCodes.P)
                     return Android.Net.Uri.Parse(Android.Provider.MediaStore.Images.Media.InsertImage(inContext.ContentResolver, inImage, "Title", null));
                 else
                 {

@@ -49,7 +49,7 @@ namespace Zenbedex.Droid.Helpers
                 string action = null;
                 // On KitKat and later, OPEN_DOCUMENT is used so that a persistable permission can
                 // be taken later.
-                if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.Kitkat)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                     action = Intent.ActionOpenDocument;
                 else
                     action = Intent.ActionPick;
@@ -91,7 +91,7 @@ namespace Zenbedex.Droid.Helpers
                     // has lost its EXIF data.
                     var degrees = CameraBitmapHelper.GetImageOrientationDegrees(file.AbsolutePath);
                     bm = CameraBitmapHelper.RotateImage(bm, degrees);
-                    if ((int)Build.VERSION.SdkInt <= (int)BuildVersionCodes.P)
+                    if (Build.VERSION.SdkInt <= BuildVersionCodes.P)
                         path = CameraBitmapHelper.GetImageUri(activity, bm).ToString();
                 }
                 if (requestCode == SELECT_FILE)
@@ -108,7 +108,7 @@ namespace Zenbedex.Droid.Helpers
                         // This throws if the provider did not grant a persistable permission; the
                         // catch below then returns null.
                         activity.ContentResolver.TakePersistableUriPermission(data.Data, ActivityFlags.GrantReadUriPermission);
-                        if ((int)Build.VERSION.SdkInt > (int)BuildVersionCodes.P)
+                        if (Build.VERSION.SdkInt > BuildVersionCodes.P)
                         {
                             // On Android 10 and above, the picked image is copied into app storage
                             // so a stable URI is returned.

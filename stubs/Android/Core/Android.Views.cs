@@ -254,7 +254,7 @@ namespace Android.Views
 
 namespace Android.Views.InputMethods
 {
-    public enum HideSoftInputFlags { }
+    public enum HideSoftInputFlags { None }
 
     public class InputMethodManager : Java.Lang.Object
     {
