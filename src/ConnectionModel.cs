@@ -22,14 +22,14 @@ namespace Zenbedex
         private CookieContainer cookies;
         private HttpClientHandler handler;
         private NativeCookieHandler nativeCookieHandler;
-        private NativeMessageHandler handler2;
+        private NativeMessageHandler nativeMessageHandler;
 
         private ConnectionModel()
         {
             cookies = new CookieContainer();
             handler = new HttpClientHandler();
             nativeCookieHandler = new NativeCookieHandler();
-            handler2 = new NativeMessageHandler(false, false, nativeCookieHandler);
+            nativeMessageHandler = new NativeMessageHandler(false, false, nativeCookieHandler);
             // Only requests made through `client` use this container. GetByType and
             // GetContentString build their own HttpClient, and the HttpWebRequest methods use
             // neither, so none of them send or receive these cookies.

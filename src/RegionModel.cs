@@ -32,8 +32,8 @@ namespace Zenbedex
             // transaction.
             List<Region> ret = new List<Region>();
 
-            foreach (var resion in regionsList)
-                ret.Add(resion.Clone() as Region);
+            foreach (var region in regionsList)
+                ret.Add(region.Clone() as Region);
 
             return ret;
         }

@@ -31,7 +31,7 @@ namespace Zenbedex.Droid
 
 		public int layoutResourceId;
 		public TextView txtTitle;
-		public CollapsingToolbarLayout collpasing;
+		public CollapsingToolbarLayout collapsing;
 
 		public string title;
 
@@ -43,7 +43,7 @@ namespace Zenbedex.Droid
 
 			// The collapsing toolbar is looked up by a fixed id, so every layout used here must
 			// contain toolbar_layout.
-			collpasing = FindViewById<CollapsingToolbarLayout>(Resource.Id.toolbar_layout);
+			collapsing = FindViewById<CollapsingToolbarLayout>(Resource.Id.toolbar_layout);
 		}
 
 		public virtual void SetLayoutResourceId(int layoutResourceId)

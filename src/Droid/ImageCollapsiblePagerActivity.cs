@@ -41,7 +41,7 @@ namespace Zenbedex.Droid
 
 			llIndicator = FindViewById<LinearLayout>(Resource.Id.ll_indicator);
 			pager = FindViewById<ViewPager>(Resource.Id.pager);
-			collpasing = FindViewById<CollapsingToolbarLayout>(Resource.Id.toolbar_layout);
+			collapsing = FindViewById<CollapsingToolbarLayout>(Resource.Id.toolbar_layout);
 
 			pager.PageSelected += (object sender, ViewPager.PageSelectedEventArgs e) => {
 				ChangeUiSelection();

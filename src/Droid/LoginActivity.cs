@@ -81,9 +81,9 @@ namespace Zenbedex.Droid
             txtForgottenPassword.Click += (s, e) =>
             {
                 var view = LayoutInflater.Inflate(Resource.Layout.ForgottenPasswordFragment, null);
-                AlertDialog builder = new AlertDialog.Builder(this).Create();
-                builder.SetView(view);
-                builder.SetCanceledOnTouchOutside(true);
+                AlertDialog dialog = new AlertDialog.Builder(this).Create();
+                dialog.SetView(view);
+                dialog.SetCanceledOnTouchOutside(true);
                 Button send = view.FindViewById<Button>(Resource.Id.btnSend);
                 LinearLayout loader = llDialogLoader = view.FindViewById<LinearLayout>(Resource.Id.llLoader);
                 EditText txtEmail = view.FindViewById<EditText>(Resource.Id.txtEmail);
@@ -114,7 +114,7 @@ namespace Zenbedex.Droid
                                 RunOnUiThread(() =>
                                 {
                                     loader.Visibility = ViewStates.Invisible;
-                                    builder.Cancel();
+                                    dialog.Cancel();
                                     Snackbar.Make(FindViewById<RelativeLayout>(Resource.Id.resultLayout), res.Data.ToString(), Snackbar.LengthLong).SetAction("OK", (v) => { }).Show();
                                 });
                             }
@@ -125,7 +125,7 @@ namespace Zenbedex.Droid
                         Snackbar.Make(view, "Completare tutti i campi", Snackbar.LengthLong).Show();
                     }
                 };
-                builder.Show();
+                dialog.Show();
             };
         }
 
@@ -299,7 +299,7 @@ namespace Zenbedex.Droid
 
         }
 
-        public void OnError(FacebookException p0)
+        public void OnError(FacebookException error)
         {
             RunOnUiThread(() =>
             {

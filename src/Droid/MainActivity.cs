@@ -60,7 +60,7 @@ namespace Zenbedex.Droid
 			if (RealmUserModel.GetUser() != null && ZenbedexAppCenter.Instance.UserLogged != null && playerId != null)
 				ThreadPool.QueueUserWorkItem(o => UserModel.AddDevice(playerId, ShowError));
 
-			MyApplication.i.notificationHandler.SetActivity(this);
+			MyApplication.Instance.notificationHandler.SetActivity(this);
 		}
 
 		protected override void OnResume()

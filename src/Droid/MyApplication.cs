@@ -18,7 +18,7 @@ namespace Zenbedex.Droid
         /// <summary>
         /// The running application, set in OnCreate.
         /// </summary>
-        public static MyApplication i;
+        public static MyApplication Instance;
 
         public ImageLoader imageLoader { get; set; }
 
@@ -45,7 +45,7 @@ namespace Zenbedex.Droid
         public override void OnCreate()
         {
             base.OnCreate();
-            i = this;
+            Instance = this;
             InitImageLoader();
 
             notificationHandler = new NotificationHandler();

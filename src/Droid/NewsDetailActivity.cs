@@ -44,7 +44,7 @@ namespace Zenbedex.Droid
             if (string.IsNullOrEmpty(news.Image))
                 imgImage.Visibility = ViewStates.Gone;
             else
-                MyApplication.i.imageLoader.DisplayImage(news.GetImageUrl(), imgImage);
+                MyApplication.Instance.imageLoader.DisplayImage(news.GetImageUrl(), imgImage);
         }
 
         public override bool OnCreateOptionsMenu(IMenu menu)

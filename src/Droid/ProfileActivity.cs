@@ -87,7 +87,7 @@ namespace Zenbedex.Droid
             if (string.IsNullOrEmpty(username))
                 return;
             var url = string.Format(ConfigurationHelper.HandlerMyImage, Uri.EscapeDataString(username));
-            MyApplication.i.imageLoader.DisplayImage(url, imgAvatar);
+            MyApplication.Instance.imageLoader.DisplayImage(url, imgAvatar);
         }
 
         void SaveProfile()

@@ -70,7 +70,7 @@ namespace Zenbedex.Droid
             FindViewById<TextView>(Resource.Id.txtDetailPhone).Text = "Telefono: " + store.Telephone;
             FindViewById<TextView>(Resource.Id.txtDetailEmail).Text = "E-mail: " + store.Email;
             FindViewById<TextView>(Resource.Id.txtDetailDescription).Text = store.Details?.HomeDescription;
-            MyApplication.i.imageLoader.DisplayImage(store.GetImage(), FindViewById<ImageView>(Resource.Id.imgDetailImage));
+            MyApplication.Instance.imageLoader.DisplayImage(store.GetImage(), FindViewById<ImageView>(Resource.Id.imgDetailImage));
 
             var llHours = FindViewById<LinearLayout>(Resource.Id.llHours);
             llHours.RemoveAllViews();

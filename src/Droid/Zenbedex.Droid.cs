@@ -40,9 +40,9 @@ namespace Zenbedex.Droid
 		/// </summary>
 		public TextView txtProductQuantity;
 		/// <summary>
-		/// The text view x address
+		/// The text view address
 		/// </summary>
-		public TextView txtxAddress;
+		public TextView txtAddress;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PendingItemHolder" /> class.
@@ -55,7 +55,7 @@ namespace Zenbedex.Droid
 			this.txtProductName = itemView.FindViewById<TextView>(Resource.Id.txtProductName);
 			this.txtProductStore = itemView.FindViewById<TextView>(Resource.Id.txtProductStore);
 			this.txtProductQuantity = itemView.FindViewById<TextView>(Resource.Id.txtProductQuantity);
-			this.txtxAddress = itemView.FindViewById<TextView>(Resource.Id.txtAddress);
+			this.txtAddress = itemView.FindViewById<TextView>(Resource.Id.txtAddress);
 		}
 	}
 
@@ -267,9 +267,9 @@ namespace Zenbedex.Droid
 		/// </summary>
 		AppBarLayout appBarLayout;
 		/// <summary>
-		/// The item chart
+		/// The cart menu item
 		/// </summary>
-		IMenuItem itemChart;
+		IMenuItem itemCart;
 		/// <summary>
 		/// The BTN pushed
 		/// </summary>
@@ -307,7 +307,7 @@ namespace Zenbedex.Droid
 			// The item comes as JSON in the "Item" extra. All the fields below read from this
 			// copy.
 			this.item = JsonConvert.DeserializeObject<Item>(Intent.GetStringExtra("Item"));
-			var imageLoader = MyApplication.i.imageLoader;
+			var imageLoader = MyApplication.Instance.imageLoader;
 			// The image adapter is created only when the item has at least one image. A null or
 			// empty list leaves the pager without an adapter.
 			if (this.item.Images != null && this.item.Images.Count > 0)
@@ -424,7 +424,7 @@ namespace Zenbedex.Droid
 								// The flag is cleared on the UI thread after both success and
 								// failure, and ShowError clears it as well.
 								btnPushed = false;
-								ShowBuilder(message);
+								ShowOrderDialog(message);
 							});
 						});
 					};
@@ -534,35 +534,35 @@ namespace Zenbedex.Droid
 		}
 
 		/// <summary>
-		/// Shows the builder.
+		/// Shows the order dialog.
 		/// </summary>
 		/// <param name="message">The message.</param>
-		void ShowBuilder(string message)
+		void ShowOrderDialog(string message)
 		{
 			var contentView = this.LayoutInflater.Inflate(Resource.Layout.layout_diag_orderok, null);
-			var builder = new Android.Support.V7.App.AlertDialog.Builder(this).Create();
-			builder.SetView(contentView);
+			var dialog = new Android.Support.V7.App.AlertDialog.Builder(this).Create();
+			dialog.SetView(contentView);
 			// A tap outside the dialog does not close it, so the user has to pick one of the two
 			// buttons.
-			builder.SetCanceledOnTouchOutside(false);
+			dialog.SetCanceledOnTouchOutside(false);
 			var closeBtn = contentView.FindViewById<Button>(Resource.Id.btnCart_continue);
 			var cartBtn = contentView.FindViewById<Button>(Resource.Id.btnCart_cart);
 			TextView resultText = contentView.FindViewById<TextView>(Resource.Id.orderResut);
 			resultText.Text = message;
 			closeBtn.Click += (c, d) =>
 			{
-				builder.Cancel();
+				dialog.Cancel();
 				// "Continue" closes both the dialog and this details screen.
 				this.Finish();
 			};
 			cartBtn.Click += (c, d) =>
 			{
-				builder.Cancel();
+				dialog.Cancel();
 				// "Cart" closes the dialog and opens the cart on top, leaving this screen on the
 				// back stack.
 				this.StartActivity(new Intent(this, typeof(CartActivity)));
 			};
-			builder.Show();
+			dialog.Show();
 		}
 
 		/// <summary>
@@ -591,10 +591,10 @@ namespace Zenbedex.Droid
 		public override bool OnCreateOptionsMenu(IMenu menu)
 		{
 			new MenuInflater(this).Inflate(Resource.Menu.menu_details, menu);
-			itemChart = menu.FindItem(Resource.Id.favorite_item);
+			itemCart = menu.FindItem(Resource.Id.favorite_item);
 			// A new offset listener holding the cart menu item is added every time the menu is
 			// created. It is never removed here.
-			appBarLayout.AddOnOffsetChangedListener(new Others.OffsetChangedListener(itemChart));
+			appBarLayout.AddOnOffsetChangedListener(new Others.OffsetChangedListener(itemCart));
 			return true;
 		}
 

@@ -42,12 +42,12 @@ namespace Zenbedex.Droid.Adapters
 			if (transaction.SiglaZenbedex != null && stores.TryGetValue(transaction.SiglaZenbedex, out store) && store != null)
 			{
 				vh.txtProductStore.Text = store.Description;
-				vh.txtxAddress.Text = store.Address + ", " + store.City;
+				vh.txtAddress.Text = store.Address + ", " + store.City;
 			}
 			else
 			{
 				vh.txtProductStore.Text = transaction.SiglaZenbedex;
-				vh.txtxAddress.Text = "";
+				vh.txtAddress.Text = "";
 			}
 		}
 	}

@@ -19,9 +19,9 @@ namespace Zenbedex.Droid.Others
         public static bool isNotification;
         Android.App.Activity activity { get; set; }
 
-        public void NotificationOpened(OSNotificationOpenedResult p0)
+        public void NotificationOpened(OSNotificationOpenedResult result)
         {
-            Dictionary<string, object> objects = p0.notification.payload.additionalData;
+            Dictionary<string, object> objects = result.notification.payload.additionalData;
 
             // A destroyed activity cannot start screens, so the payload is kept for later instead.
             if (activity != null && !activity.IsDestroyed)

@@ -6,15 +6,15 @@ using System;
 namespace Zenbedex.Droid.Others
 {
     /// <summary>
-    /// Hides the chart menu item while the app bar is expanded or only partly collapsed.
+    /// Hides the cart menu item while the app bar is expanded or only partly collapsed.
     /// </summary>
     public class OffsetChangedListener : Java.Lang.Object, Android.Support.Design.Widget.AppBarLayout.IOnOffsetChangedListener
     {
-        IMenuItem chartItem;
+        IMenuItem cartItem;
 
-        public OffsetChangedListener(IMenuItem chartItem) : base()
+        public OffsetChangedListener(IMenuItem cartItem) : base()
         {
-            this.chartItem = chartItem;
+            this.cartItem = cartItem;
         }
 
         public void OnOffsetChanged(AppBarLayout layout, int verticalOffset)
@@ -23,9 +23,9 @@ namespace Zenbedex.Droid.Others
             // The item is hidden while the bar is less than 400 pixels collapsed, and shown again
             // beyond that.
             if (verticalOffset == 0 || verticalOffset > -400) //This number will need change depending on your layout
-                chartItem.SetVisible(false);
+                cartItem.SetVisible(false);
             else
-                chartItem.SetVisible(true);
+                cartItem.SetVisible(true);
         }
     }
 }

@@ -24,11 +24,11 @@ namespace Zenbedex.Droid.Others
             // GetLocalVisibleRect returns true while any part of the view is still on screen.
             if (activity.txtTitle.GetLocalVisibleRect(bounds))
             {
-                activity.collpasing.Title = "";
+                activity.collapsing.Title = "";
             }
             else
             {
-                activity.collpasing.Title = activity.title;
+                activity.collapsing.Title = activity.title;
             }
         }
     }
