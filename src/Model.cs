@@ -62,9 +62,7 @@ namespace Zenbedex
             if (!string.IsNullOrEmpty(ImageBanner))
             {
 
-                var relativeURL = ConfigurationHelper.BaseWebURL + ImageBanner;
-                var localURL = Uri.EscapeUriString(relativeURL);
-                return localURL;
+                return Uri.EscapeUriString(ConfigurationHelper.BaseWebURL + ImageBanner);
             }
             return null;
         }
@@ -73,9 +71,7 @@ namespace Zenbedex
             if (!string.IsNullOrEmpty(ImageShowcase))
             {
 
-                var relativeURL = ConfigurationHelper.BaseWebURL + ImageShowcase;
-                var localURL = Uri.EscapeUriString(relativeURL);
-                return localURL;
+                return Uri.EscapeUriString(ConfigurationHelper.BaseWebURL + ImageShowcase);
             }
             return null;
         }

@@ -289,8 +289,7 @@ namespace Zenbedex
 
 			var loc1 = new GeoCoordinatePortable.GeoCoordinate(latitude, longitude);
 			var loc2 = new GeoCoordinatePortable.GeoCoordinate(double.Parse(Latitude, CultureInfo.InvariantCulture), double.Parse(Longitude, CultureInfo.InvariantCulture));
-			var distance = loc1.GetDistanceTo(loc2);
-			return distance;
+			return loc1.GetDistanceTo(loc2);
 		}
 
 		/// <summary>
@@ -311,8 +310,7 @@ namespace Zenbedex
 			// Both arguments must have a value; .Value throws InvalidOperationException on null.
 			var loc1 = new GeoCoordinatePortable.GeoCoordinate(latitude.Value, longitude.Value);
 			var loc2 = new GeoCoordinatePortable.GeoCoordinate(destLat, destLong);
-			var distance = loc1.GetDistanceTo(loc2);
-			return distance;
+			return loc1.GetDistanceTo(loc2);
 		}
 
 		/// <summary>

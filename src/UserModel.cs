@@ -427,8 +427,7 @@ namespace Zenbedex
         {
             string url = ConfigurationHelper.ForgotPasswordUrl;
             var emailforgot = new EmailForgot { Email = emailtext };
-            var result = ConnectionModel.Instance.Post<EmailForgot, string>(emailforgot, url, showError).Result;
-            return result;
+            return ConnectionModel.Instance.Post<EmailForgot, string>(emailforgot, url, showError).Result;
         }
     }
 

@@ -96,8 +96,6 @@ namespace Zenbedex.Droid
                         loader.Visibility = ViewStates.Visible;
                         ThreadPool.QueueUserWorkItem(o =>
                         {
-                            LoginInfo infoLogin = new LoginInfo();
-                            infoLogin.Username = txtUsername.Text; infoLogin.Password = txtPassword.Text;
                             RegionModel.Get(ManageErrors);
                             CategoryModel.GetAll(ManageErrors);
                             // The dialog closes only when a result comes back. Errors go to

@@ -307,7 +307,6 @@ namespace Zenbedex.Droid
 			// The item comes as JSON in the "Item" extra. All the fields below read from this
 			// copy.
 			this.item = JsonConvert.DeserializeObject<Item>(Intent.GetStringExtra("Item"));
-			var imageLoader = MyApplication.Instance.imageLoader;
 			// The image adapter is created only when the item has at least one image. A null or
 			// empty list leaves the pager without an adapter.
 			if (this.item.Images != null && this.item.Images.Count > 0)

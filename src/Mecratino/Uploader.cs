@@ -8,8 +8,7 @@ namespace Mecratino
         {
             // Result blocks the caller until the upload finishes and rethrows failures wrapped in
             // AggregateException.
-            var response = ConnectionModel.Instance.UploadImage(path, filename);
-            return response.Result;
+            return ConnectionModel.Instance.UploadImage(path, filename).Result;
         }
     }
 }

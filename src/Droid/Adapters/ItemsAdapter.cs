@@ -88,9 +88,7 @@ namespace Zenbedex.Droid.Adapters
         {
             ThreadPool.QueueUserWorkItem(o =>
             {
-                ImageView imageView = v.FindViewById<ImageView>(Resource.Id.imgItem);
                 TextView txtPrice = v.FindViewById<TextView>(Resource.Id.txtPrice);
-                ImageView imgCart = v.FindViewById<ImageView>(Resource.Id.imgCart);
                 Intent i = new Intent(context, typeof(ItemDetailsActivity));
                 // The details screen receives the item as a JSON string under the "Item" key.
                 i.PutExtra("Item", JsonConvert.SerializeObject(items[position]));

@@ -34,7 +34,6 @@ namespace Zenbedex.Droid.Helpers
 
         public static Bitmap TextToBitmap(String text, int customWidth)
         {
-            int bitmapHeight = 0;
             Paint textPaint = new Paint(PaintFlags.AntiAlias);
             textPaint.TextSize = 11;
             textPaint.FakeBoldText = true;
@@ -46,7 +45,7 @@ namespace Zenbedex.Droid.Helpers
             // pixels.
             int height = (int)(baseline + textPaint.Descent() + 0.5f);
             Bitmap image = Bitmap.CreateBitmap(customWidth, height, Bitmap.Config.Argb8888);
-            bitmapHeight = image.Height;
+            int bitmapHeight = image.Height;
 
             Canvas canvas = new Canvas(image);
             canvas.DrawRect(new Rect(0, 0, customWidth, bitmapHeight), new Paint { Color = Color.White });
@@ -67,8 +66,7 @@ namespace Zenbedex.Droid.Helpers
             if (string.IsNullOrEmpty(extraText) || string.IsNullOrEmpty(date))
                 return qrImage;
 
-            Bitmap b1 = null;
-            b1 = ConcatenateBitmaps(TextToBitmap(date, qrImage.Width), qrImage);
+            Bitmap b1 = ConcatenateBitmaps(TextToBitmap(date, qrImage.Width), qrImage);
 
             return ConcatenateBitmaps(b1, TextToBitmap(extraText, b1.Width));
         }
@@ -78,9 +76,8 @@ namespace Zenbedex.Droid.Helpers
         /// </summary>
         private static Bitmap ConcatenateBitmaps(Bitmap b1, Bitmap b2)
         {
-            int bitmapHeight = 0;
             var maxWidth = b1.Width;
-            bitmapHeight = b1.Height + b2.Height;
+            int bitmapHeight = b1.Height + b2.Height;
 
             Bitmap QRCodeBitmap = Bitmap.CreateBitmap(maxWidth, bitmapHeight, Bitmap.Config.Argb8888);
             Canvas canvas = new Canvas(QRCodeBitmap);

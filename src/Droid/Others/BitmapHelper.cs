@@ -33,7 +33,6 @@ namespace Zenbedex.Droid.Others
         /// </summary>
         public static Bitmap TextToBitmap(String text, int customWidth)
         {
-            int bitmapHeight = 0;
             Paint textPaint = new Paint(PaintFlags.AntiAlias);
             textPaint.TextSize = 11;
             textPaint.FakeBoldText = true;
@@ -45,7 +44,7 @@ namespace Zenbedex.Droid.Others
             // (int)(12.8 + 0.5) = 13 pixels.
             int height = (int)(baseline + textPaint.Descent() + 0.5f);
             Bitmap image = Bitmap.CreateBitmap(customWidth, height, Bitmap.Config.Argb8888);
-            bitmapHeight = image.Height;
+            int bitmapHeight = image.Height;
 
             Canvas canvas = new Canvas(image);
             canvas.DrawRect(new Rect(0, 0, customWidth, bitmapHeight), new Paint { Color = Color.White });
@@ -67,10 +66,9 @@ namespace Zenbedex.Droid.Others
             if (string.IsNullOrEmpty(extraText) || string.IsNullOrEmpty(date))
                 return qrImage;
 
-            Bitmap b1 = null;
             // The text strip takes the QR width, so both rows line up and the stacked image keeps
             // the QR's width.
-            b1 = ConcatenateBitmaps(TextToBitmap(date, qrImage.Width), qrImage);
+            Bitmap b1 = ConcatenateBitmaps(TextToBitmap(date, qrImage.Width), qrImage);
 
             return ConcatenateBitmaps(b1, TextToBitmap(extraText, b1.Width));
         }
@@ -81,9 +79,8 @@ namespace Zenbedex.Droid.Others
         /// </summary>
         private static Bitmap ConcatenateBitmaps(Bitmap b1, Bitmap b2)
         {
-            int bitmapHeight = 0;
             var maxWidth = b1.Width;
-            bitmapHeight = b1.Height + b2.Height;
+            int bitmapHeight = b1.Height + b2.Height;
 
             Bitmap QRCodeBitmap = Bitmap.CreateBitmap(maxWidth, bitmapHeight, Bitmap.Config.Argb8888);
             Canvas canvas = new Canvas(QRCodeBitmap);

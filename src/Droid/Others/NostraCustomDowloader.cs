@@ -25,9 +25,8 @@ namespace Zenbedex.Droid.Others
                 // thread.
                 return httpClient.GetStreamAsync(uri).Result;
             }
-            catch (Java.Lang.Exception ex)
+            catch (Java.Lang.Exception)
             {
-                var error = ex.Message;
             }
             return null;
         }
