@@ -439,8 +439,10 @@ namespace Zenbedex.Droid
 				.ViewTreeObserver.AddOnScrollChangedListener(new Others.ViewObserver(this));
 
 
+			// Each contact action serves both its text and its icon, and does nothing without a
+			// store.
 			//site link
-			this.txtSite.Click += (c, d) =>
+			EventHandler openSite = (c, d) =>
 			{
 				if (this.item.CloneZenbedex == null)
 					return;
@@ -452,19 +454,11 @@ namespace Zenbedex.Droid
 				StartActivity(nIntent);
 
 			};
-
-			this.imgSiteIcon.Click += (c, d) =>
-			{
-				if (this.item.CloneZenbedex == null)
-					return;
-				Intent nIntent = new Intent(Intent.ActionView);
-				nIntent.SetData(Uri.Parse(ZenbedexAppCenter.GetSecureUrl(this.item.CloneZenbedex.Site)));
-				StartActivity(nIntent);
-
-			};
+			this.txtSite.Click += openSite;
+			this.imgSiteIcon.Click += openSite;
 
 			//insex email
-			this.txtEmail.Click += (c, d) =>
+			EventHandler sendEmail = (c, d) =>
 			{
 				if (this.item.CloneZenbedex == null)
 					return;
@@ -477,21 +471,12 @@ namespace Zenbedex.Droid
 				StartActivity(email);
 
 			};
-
-			this.imgEmailIcon.Click += (c, d) =>
-			{
-				if (this.item.CloneZenbedex == null)
-					return;
-				Intent email = new Intent(Intent.ActionSend);
-				email.SetType("message/rfc822");
-				email.PutExtra(Intent.ExtraEmail, new[] { this.item.CloneZenbedex.Email });
-				email.PutExtra(Intent.ExtraSubject, "Richiesta di contatto ");
-				StartActivity(email);
-			};
+			this.txtEmail.Click += sendEmail;
+			this.imgEmailIcon.Click += sendEmail;
 
 
 			// phone intent
-			this.txtMobile.Click += (c, d) =>
+			EventHandler dial = (c, d) =>
 			{
 				if (this.item.CloneZenbedex == null)
 					return;
@@ -501,17 +486,10 @@ namespace Zenbedex.Droid
 				phone.SetData(Uri.Parse("tel:" + this.item.CloneZenbedex.Telephone));
 				StartActivity(phone);
 			};
-
-			this.imgMobileIcon.Click += (c, d) =>
-			{
-				if (this.item.CloneZenbedex == null)
-					return;
-				Intent phone = new Intent(Intent.ActionDial);
-				phone.SetData(Uri.Parse("tel:" + this.item.CloneZenbedex.Telephone));
-				StartActivity(phone);
-			};
+			this.txtMobile.Click += dial;
+			this.imgMobileIcon.Click += dial;
 			// map intent
-			this.txtAddress.Click += (c, d) =>
+			EventHandler openMap = (c, d) =>
 			{
 				if (this.item.CloneZenbedex == null)
 					return;
@@ -521,15 +499,8 @@ namespace Zenbedex.Droid
 				map.SetData(Uri.Parse("http://maps.google.com/maps?daddr=" + this.item.CloneZenbedex.Latitude + "," + this.item.CloneZenbedex.Longitude));
 				StartActivity(map);
 			};
-
-			this.imgAddressIcon.Click += (c, d) =>
-			{
-				if (this.item.CloneZenbedex == null)
-					return;
-				Intent map = new Intent(Intent.ActionView);
-				map.SetData(Uri.Parse("http://maps.google.com/maps?daddr=" + this.item.CloneZenbedex.Latitude + "," + this.item.CloneZenbedex.Longitude));
-				StartActivity(map);
-			};
+			this.txtAddress.Click += openMap;
+			this.imgAddressIcon.Click += openMap;
 		}
 
 		/// <summary>
